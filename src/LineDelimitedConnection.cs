@@ -1,0 +1,308 @@
+using System;
+using System.IO;
+using System.Linq;
+using evdaro.Communication;
+using evdaro.DataTypes;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Converters;
+
+internal abstract class LineDelimitedConnection : CommunicationBase
+{
+    private readonly CommunicationBase _parentConnection;
+    private readonly CommunicationSettings closure;
+
+    // current encoding
+    internal System.Text.Encoding TextEncoding;
+    internal string LineBeginText;
+    internal string LineEndText;
+    private JsonSerializerSettings _jsonSerializerSettings;
+
+    private Stream _stream;
+    private readonly byte[] _buffer = new byte[1024 * 100];
+    private byte[] _stashArray = new byte[0];
+
+    public LineDelimitedConnection(
+        CommunicationBase parentConnection,
+        CommunicationSettings closure,
+        bool startAutomatic
+    )
+        : base(startAutomatic)
+    {
+        _parentConnection = parentConnection;
+        this.closure = closure;
+        TextEncoding = ResolveEncoding(closure.Encoding);
+        LineBeginText = TextEncoding.GetString(closure.LineBegin);
+        LineEndText = TextEncoding.GetString(closure.LineEnd);
+        _jsonSerializerSettings = new JsonSerializerSettings
+        {
+            Formatting = Formatting.None,
+            TypeNameHandling = TypeNameHandling.Auto,
+            NullValueHandling = NullValueHandling.Ignore
+        };
+        _jsonSerializerSettings.Converters.Add(new StringEnumConverter());
+    }
+
+    public static System.Text.Encoding ResolveEncoding(string name)
+    {
+        switch (name.ToLower())
+        {
+            case "ascii":
+                return System.Text.Encoding.ASCII;
+            case "default":
+                return System.Text.Encoding.Default;
+            case "unicode":
+                return System.Text.Encoding.Unicode;
+            case "bigendianunicode":
+                return System.Text.Encoding.BigEndianUnicode;
+            case "utf32":
+                return System.Text.Encoding.UTF32;
+            case "utf8":
+                return System.Text.Encoding.UTF8;
+            case "utf7":
+                return System.Text.Encoding.UTF7;
+        }
+
+        try
+        {
+            return System.Text.Encoding.GetEncoding(name);
+        }
+        catch (Exception)
+        {
+            return System.Text.Encoding.UTF8;
+        }
+    }
+
+    internal void SetStream(Stream stream)
+    {
+        _stream = stream;
+
+        _stashArray = new byte[0];
+
+        if (_stream != null)
+        {
+            StartReading();
+        }
+    }
+
+    private void StartReading()
+    {
+        try
+        {
+            _stream.BeginRead(_buffer, 0, _buffer.Length, ReadData, null);
+        }
+        catch (Exception)
+        {
+            if (!isOpen)
+            {
+                Reconnect();
+            }
+        }
+    }
+
+
+    private void ReadData(IAsyncResult result)
+    {
+        var bytesReceived = 0;
+
+        try
+        {
+            bytesReceived = _stream?.EndRead(result) ?? 0;
+        }
+        catch (Exception)
+        {
+            bytesReceived = 0;
+        }
+
+        if (bytesReceived == 0)
+        {
+            if (!isOpen)
+            {
+                Reconnect();
+            }
+
+            return;
+        }
+
+        var data = _buffer[..bytesReceived];
+        HandleData(data);
+
+        StartReading();
+    }
+
+    private void HandleData(byte[] buffer)
+    {
+        OnBytesReceived(new BytesReceivedEventArgs(buffer));
+
+        // append buffer to stash
+        _stashArray = _stashArray.Concat(buffer).ToArray();
+
+        // find all occurrences of line end in the stash
+        var posArray = _stashArray.IndexOfAll(closure.LineEnd);
+
+        var pos = -1;
+        foreach (var t in posArray)
+        {
+            var posStart = 0;
+            if (pos >= 0)
+            {
+                posStart = pos + closure.LineEnd.Length;
+            }
+
+            var posEnd = t;
+            pos = posEnd;
+
+            if (_stashArray.Length != 0)
+            {
+                var json = _stashArray[posStart..posEnd];
+
+                HandleLine(json);
+            }
+        }
+
+        // keep all data after the last pos found
+        if (pos >= 0)
+        {
+            _stashArray = _stashArray[(pos + closure.LineEnd.Length)..];
+        }
+    }
+
+    private void HandleLine(byte[] data)
+    {
+        switch (closure.Serialization)
+        {
+            case Serialization.Encapsulated:
+                var line = TextEncoding.GetString(data);
+                line = line.Replace(Environment.NewLine, "");
+                OnLineReceived(new LineReceivedEventArgs(data, line));
+                return;
+            case Serialization.Json:
+                object obj = null;
+                try
+                {
+                    obj = JsonConvert.DeserializeObject(System.Text.Encoding.UTF8.GetString(data),
+                        _jsonSerializerSettings);
+                }
+                catch (Exception)
+                {
+                    return;
+                }
+
+                var arg = new ObjectReceivedEventArgs(obj);
+
+                OnObjectReceived(arg);
+                return;
+            default:
+                throw new ArgumentOutOfRangeException();
+        }
+    }
+
+    internal Stream GetStream()
+    {
+        return _stream;
+    }
+
+    internal byte[] Serialize(object obj)
+    {
+        switch (closure.Serialization)
+        {
+            case Serialization.String:
+            case Serialization.Encapsulated:
+                return TextEncoding.GetBytes(obj.ToString());
+            case Serialization.Json:
+
+                var ms = new MemoryStream();
+
+                if (closure.LineBegin.Length > 0)
+                {
+                    ms.Write(closure.LineBegin, 0, closure.LineBegin.Length);
+                }
+
+                var json = JsonConvert.SerializeObject(obj, typeof(object), _jsonSerializerSettings);
+
+                var jsonBytes = System.Text.Encoding.UTF8.GetBytes(json);
+                ms.Write(jsonBytes, 0, jsonBytes.Length);
+
+                if (closure.LineEnd.Length > 0)
+                {
+                    ms.Write(closure.LineEnd, 0, closure.LineEnd.Length);
+                }
+
+                return ms.ToArray();
+            default:
+                throw new ArgumentOutOfRangeException();
+        }
+    }
+
+    #region Interfacing
+
+    public override void Send(object obj)
+    {
+        if (ConnectionState != ConnectionState.Connected)
+        {
+            return;
+        }
+
+        switch (closure.Serialization)
+        {
+            case Serialization.String:
+            case Serialization.Encapsulated:
+                return;
+            case Serialization.Json:
+                var values = Serialize(obj);
+                _stream.Write(values, 0, values.Length);
+                break;
+            default:
+                throw new ArgumentOutOfRangeException();
+        }
+
+        OnObjectSent(new ObjectSentEventArgs(obj));
+    }
+
+    public override void SendEncapsulated(string line)
+    {
+        if (ConnectionState != ConnectionState.Connected)
+        {
+            return;
+        }
+
+        SendPlain(LineBeginText + line + LineEndText);
+    }
+
+    public override void SendPlain(string line)
+    {
+        if (ConnectionState != ConnectionState.Connected)
+        {
+            return;
+        }
+
+        var data = TextEncoding.GetBytes(line);
+        Send(data);
+        OnLineSent(new LineSentEventArgs(data, line));
+    }
+
+    public override void Send(byte[] data)
+    {
+        Send(data, 0, data.Length);
+
+        OnBytesSent(new BytesSentEventArgs(data));
+    }
+
+    public override void Send(byte[] data, int offset, int length)
+    {
+        if (ConnectionState != ConnectionState.Connected)
+        {
+            return;
+        }
+
+        try
+        {
+            _stream.Write(data, offset, length);
+        }
+        catch (Exception)
+        {
+            Reconnect();
+        }
+    }
+
+    #endregion
+}

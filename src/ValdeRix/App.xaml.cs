@@ -1,0 +1,54 @@
+using System;
+using System.Windows;
+using System.Collections.Generic;
+using System.Management;
+using System.Windows.Threading;
+using ValdeRix.Communication;
+using ValdeRix.Communication.Entities;
+using ValdeRix.Communication.Interfaces;
+using Syncfusion.Licensing;
+using Syncfusion.SfSkinManager;
+
+namespace ValdeRix
+{
+	/// <summary>
+	/// Interaction logic for App.xaml
+	/// </summary>
+	public partial class App : Application
+	{
+		public evdaro.Settings.JsonSettingsProvider<Settings> Settings { get; set; }
+		public LogService Log { get; private set; }
+		public SettingsOptions Helper { get; private set; }
+		internal LanraNiaApi LanraNiaClient { get; set; }
+		internal Timing TimingClient { get; set; }
+
+		protected override async void OnStartup(StartupEventArgs e)
+		{
+			if (WindowHelper.IsFirstInstance(this))
+			{
+				WindowHelper.StopRunning(this);
+				Helper = new SettingsOptions(@"Settings/settings.json");
+				Settings = await Helper.DeserializeFileAsync<Settings>(null, new List<System.Text.Json.Serialization.JsonConverter> { new CustomJsonConverter() }, null);
+				// Uses Helper's system information, so Helper must exist first.
+				Log = new LogService(@"Logs", Helper.SystemInformations);
+				// Locale and theme come from the loaded settings, so these calls must follow
+				// deserialization.
+				WindowHelper.ChangeLocale(this, Settings.Value.Locale);
+				WindowHelper.ChangeTheme(this, Settings.Value.Theme);
+				AssemblyLoader.RegisterResolver();
+				
+				LanraNiaClient = new LanraNiaApi();
+				TimingClient = new Timing();
+				// Called last, after the awaited load, so Startup handlers see loaded settings and
+				// created clients; a second instance never raises Startup.
+				base.OnStartup(e);
+			}
+		}
+
+		protected override void OnExit(ExitEventArgs e)
+		{
+			Settings.Serialize();
+			base.OnExit(e);
+		}
+	}
+}

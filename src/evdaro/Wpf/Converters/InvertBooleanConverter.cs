@@ -1,0 +1,7 @@
+using System.Windows.Data;
+
+namespace evdaro.Wpf.Converters;
+
+public partial class InvertBooleanConverter : IValueConverter
+{
+}

@@ -1,0 +1,7 @@
+namespace evdaro.Wpf.Windows
+{
+    using evdaro.Extensions;
+
+    using System.Windows;
+    using System.Windows.Controls;
+}
