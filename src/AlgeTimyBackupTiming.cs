@@ -40,7 +40,7 @@ internal class AlgeTimyBackupTiming:Timing
                     case "Y":
                         // X starts a stage and Y ends it, for the unit named in columns 1 to 4.
                         receivingTiming.OnStageReceived(new StageEventArgs(unitId,
-                            line.Substring(0, 1) == "X" ? StageTypes.Start : StageTypes.End));
+                            line.Substring(0, 1) == "X" ? StageTypes.Start : StageTypes.Finish));
                         return true;
                     case "M3":
                     case "U1":

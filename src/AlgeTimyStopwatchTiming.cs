@@ -19,6 +19,12 @@ internal class AlgeTimyStopwatchTiming : evdaro.Communication.Timing.Timing
         _settings = settings;
     }
 
+    public override void OnLineReceived(LineReceivedEventArgs e)
+    {
+        ParseLine(e.Line);
+        base.OnLineReceived(e);
+    }
+
     /// <summary>
     /// Sends a command to the timing device.
     /// </summary>

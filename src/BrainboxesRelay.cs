@@ -4,7 +4,6 @@ using System.Net.Sockets;
 using System.Threading;
 using evdaro.Communication.Brainboxes;
 using evdaro.Communication.Serial;
-using evdaro.Communication.TcpClient;
 
 class BrainboxesRelay : evdaro.Communication.Communication
 {

@@ -170,7 +170,7 @@ internal abstract class LineDelimitedConnection : CommunicationBase
     {
         switch (closure.Serialization)
         {
-            case Serialization.Encapsulated:
+            case Serialization.Lines:
                 var line = TextEncoding.GetString(data);
                 line = line.Replace(Environment.NewLine, "");
                 OnLineReceived(new LineReceivedEventArgs(data, line));
@@ -205,8 +205,8 @@ internal abstract class LineDelimitedConnection : CommunicationBase
     {
         switch (closure.Serialization)
         {
-            case Serialization.String:
-            case Serialization.Encapsulated:
+            case Serialization.Bytes:
+            case Serialization.Lines:
                 return TextEncoding.GetBytes(obj.ToString());
             case Serialization.Json:
 
@@ -244,8 +244,8 @@ internal abstract class LineDelimitedConnection : CommunicationBase
 
         switch (closure.Serialization)
         {
-            case Serialization.String:
-            case Serialization.Encapsulated:
+            case Serialization.Bytes:
+            case Serialization.Lines:
                 return;
             case Serialization.Json:
                 var values = Serialize(obj);

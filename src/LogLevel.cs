@@ -1,5 +1,6 @@
 /// <summary>
-/// Values 0 to 4 follow declaration order, so Idle is the default.
+/// Values follow declaration order, so Idle is the default. Empty to Warning are the severities of
+/// log entries and messages.
 /// </summary>
 public enum LogLevel
 {
@@ -7,5 +8,10 @@ public enum LogLevel
     Starting,
     Running,
     Stopping,
-    Stopped
+    Stopped,
+    Empty,
+    Successful,
+    Failed,
+    SystemError,
+    Warning
 }

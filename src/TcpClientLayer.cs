@@ -28,9 +28,9 @@ internal class TcpClientLayer : LineDelimitedConnection
     {
         // Cleared before connecting so that a failed EndConnect retries. Disconnect sets it again
         // to stop the retries.
-        IsClosed = false;
+        isOpen = false;
 
-        ChangeConnectionStateInternal(ConnectionState.Connecting);
+        ChangeConnectionState(ConnectionState.Connecting);
 
         var remoteAddress = GetRemoteAddress();
 
@@ -56,13 +56,13 @@ internal class TcpClientLayer : LineDelimitedConnection
         try
         {
             // Ends without connecting when Disconnect has already cleared the client or set
-            // IsClosed.
+            // isOpen.
             if (_tcpClient == null)
             {
                 return;
             }
 
-            if (IsClosed)
+            if (isOpen)
             {
                 return;
             }
@@ -74,8 +74,8 @@ internal class TcpClientLayer : LineDelimitedConnection
         catch (Exception)
         {
             // A failed connect retries after one second on the callback thread, and keeps doing so
-            // until Disconnect sets IsClosed.
-            if (!IsClosed)
+            // until Disconnect sets isOpen.
+            if (!isOpen)
             { 
                 Thread.Sleep(1000);
                 Reconnect();
@@ -84,13 +84,13 @@ internal class TcpClientLayer : LineDelimitedConnection
         }
 
         // Connected is reported only after the stream has been handed to SetStream.
-        ChangeConnectionStateInternal(ConnectionState.Connected);
+        ChangeConnectionState(ConnectionState.Connected);
     }
 
     public override void Disconnect()
     {
         // Set first so that a pending EndConnect callback does not schedule a retry.
-        IsClosed = true;
+        isOpen = true;
         // Cleanup errors are ignored. The finally block always clears the client and the stream
         // before Disconnected is reported.
         try
@@ -109,7 +109,7 @@ internal class TcpClientLayer : LineDelimitedConnection
             SetStream(null);
         }
 
-        ChangeConnectionStateInternal(ConnectionState.Disconnected);
+        ChangeConnectionState(ConnectionState.Disconnected);
     }
 
     /// <summary>
