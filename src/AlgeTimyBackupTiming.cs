@@ -6,7 +6,8 @@ using evdaro.Competition;
 
 
 /// <summary>
-/// Reads fixed-column backup stopwatch lines. The first character selects the record type.
+/// Reads fixed-column backup stopwatch lines. The first character (X, Y) or the first two select
+/// the record type.
 /// </summary>
 internal class AlgeTimyBackupTiming:Timing
     {
@@ -34,7 +35,7 @@ internal class AlgeTimyBackupTiming:Timing
             {
                 string unitId = line.Substring(1, 4).Trim();
 
-                switch (line.Substring(0, 1))
+                switch (line[..1] is "X" or "Y" ? line[..1] : line[..2])
                 {
                     case "X":
                     case "Y":
@@ -55,7 +56,7 @@ internal class AlgeTimyBackupTiming:Timing
                         if (line.Length < 10) return false;
 
 
-                        if (line.Substring(0, 1) == "M3" || line.Substring(0, 1) == "WU")
+                        if (line[..2] == "M3" || line[..2] == "WU")
                             unitId = "MISSING";
 
                         string startNumber = line.Substring(6, 2).Trim();

@@ -129,7 +129,7 @@ internal abstract class LineDelimitedConnection : CommunicationBase
         StartReading();
     }
 
-    private void HandleData(byte[] buffer)
+    protected void HandleData(byte[] buffer)
     {
         OnBytesReceived(new BytesReceivedEventArgs(buffer));
 

@@ -24,8 +24,6 @@ class TcpClientSession : LineDelimitedConnection
         // A server-side session cannot redial its client, so automatic reconnection is turned off.
         autoConnect = false;
 
-        SetStream(tcpClient.GetStream());
-
         RemoteEndPoint = (IPEndPoint)tcpClient.Client.RemoteEndPoint;
 
         try
