@@ -87,13 +87,13 @@ class TcpServerTransport : CommunicationBase
                 newClient.LineSent += Client_LineSent;
                 newClient.ObjectSent += Client_ObjectSent;
 
-                // The session is added and starts reading only after its handlers are attached, so
+                // The session starts reading and is added only after its handlers are attached, so
                 // no event from it is lost.
+                newClient.SetStream(tcpClient.GetStream());
                 lock (Clients)
                 {
                     Clients.Add(newClient);
                 }
-                newClient.SetStream(tcpClient.GetStream());
 
                 OnClientConnectionStateChanged(new ClientStateEventArgs(newClient, newClient.RemoteEndPoint, ConnectionState.Connected));
             }

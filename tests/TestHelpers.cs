@@ -33,6 +33,14 @@ static class TestHelpers
         return ((IPEndPoint)socket.Client.LocalEndPoint).Port;
     }
 
+    public static string ReadText(this Stream stream, int count)
+    {
+        var buffer = new byte[count];
+        stream.ReadTimeout = 5000;
+        stream.ReadExactly(buffer);
+        return System.Text.Encoding.UTF8.GetString(buffer);
+    }
+
     public static string ReadLine(this StreamReader reader, int milliseconds = 5000)
     {
         var task = reader.ReadLineAsync();

@@ -1,0 +1,138 @@
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using evdaro.Communication;
+using Xunit;
+
+public class LayerTests
+{
+    [Fact]
+    public void TcpClientFramesSplitsAndReconnectsUntilDisconnected()
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        var settings = CommunicationSettings.CreateTcpClient("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port);
+        settings.LineBegin = new byte[] { 2 };
+        var communication = new Communication(settings);
+        var lines = new List<string>();
+        communication.LineReceived += (s, e) => lines.Add(e.Line);
+        communication.Connect();
+
+        var peer = listener.AcceptTcpClient();
+        TestHelpers.WaitFor(() => communication.ConnectionState == ConnectionState.Connected);
+        communication.SendEncapsulated("abc");
+        Assert.Equal("\u0002abc\r", peer.GetStream().ReadText(5));
+
+        peer.GetStream().Write(Encoding.ASCII.GetBytes("li"));
+        Thread.Sleep(100);
+        peer.GetStream().Write(Encoding.ASCII.GetBytes("ne1\rline2\rrest"));
+        TestHelpers.WaitFor(() => lines.Count == 2);
+        Assert.Equal(new[] { "line1", "line2" }, lines);
+
+        // The peer drops: the layer connects again by itself.
+        peer.Close();
+        peer = listener.AcceptTcpClient();
+        TestHelpers.WaitFor(() => communication.ConnectionState == ConnectionState.Connected);
+
+        communication.Disconnect();
+        Assert.Equal(0, peer.GetStream().Read(new byte[1]));
+        Assert.False(listener.AcceptTcpClientAsync().Wait(1500));
+        Assert.Equal(ConnectionState.Disconnected, communication.ConnectionState);
+        listener.Stop();
+    }
+
+    [Fact]
+    public void TcpServerServesClientsThatComeAndGo()
+    {
+        var communication = new Communication(CommunicationSettings.CreateTcpServer(TestHelpers.FreeTcpPort()));
+        var clientStates = new List<ConnectionState>();
+        var lines = new List<LineReceivedEventArgs>();
+        communication.ClientConnectionStateChanged += (s, e) => clientStates.Add(e.State);
+        communication.LineReceived += (s, e) => lines.Add(e);
+        communication.Connect();
+
+        var first = new TcpClient("127.0.0.1", communication.Settings.TcpServer.LocalPort);
+        var second = new TcpClient("127.0.0.1", communication.Settings.TcpServer.LocalPort);
+        TestHelpers.WaitFor(() => communication.ConnectedClientCount == 2);
+        communication.SendEncapsulated("to all");
+        Assert.Equal("to all\r", first.GetStream().ReadText(7));
+        Assert.Equal("to all\r", second.GetStream().ReadText(7));
+
+        first.GetStream().Write(Encoding.UTF8.GetBytes("one\r"));
+        TestHelpers.WaitFor(() => lines.Count == 1);
+        second.GetStream().Write(Encoding.UTF8.GetBytes("two\r"));
+        TestHelpers.WaitFor(() => lines.Count == 2);
+        Assert.Equal(new[] { "one", "two" }, lines.Select(e => e.Line));
+        Assert.NotNull(lines[0].Context);
+        Assert.NotSame(lines[0].Context, lines[1].Context);
+
+        first.Close();
+        TestHelpers.WaitFor(() => communication.ConnectedClientCount == 1);
+        Assert.Equal(new[] { ConnectionState.Connected, ConnectionState.Connected, ConnectionState.Disconnected }, clientStates);
+        communication.Disconnect();
+        second.Close();
+    }
+
+    [Fact]
+    public void UdpReceiverTakesDatagramsAsLinesFromItsHostOnly()
+    {
+        var settings = new CommunicationSettings { Layer = Layer.UdpReceiver };
+        settings.UdpReceiver.ListeningPort = TestHelpers.FreeUdpPort();
+        settings.UdpReceiver.RemoteHostOnly = "127.0.0.1";
+        settings.UdpReceiver.AppendLineEndOnNewPacket = true;
+        var communication = new Communication(settings);
+        var states = new List<ConnectionState>();
+        var lines = new List<string>();
+        communication.ConnectionStateChanged += (s, e) => states.Add(e.State);
+        communication.LineReceived += (s, e) => lines.Add(e.Line);
+        communication.Connect();
+
+        var target = new IPEndPoint(IPAddress.Loopback, settings.UdpReceiver.ListeningPort);
+        using var otherHost = new UdpClient(new IPEndPoint(IPAddress.Parse("127.0.0.2"), 0));
+        otherHost.Send(Encoding.UTF8.GetBytes("dropped"), target);
+        using var host = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0));
+        host.Send(Encoding.UTF8.GetBytes("first"), target);
+        host.Send(Encoding.UTF8.GetBytes("a\rb"), target);
+        TestHelpers.WaitFor(() => lines.Count == 3);
+        Assert.Equal(new[] { "first", "a", "b" }, lines);
+
+        communication.Disconnect();
+        Assert.Equal(new[] { ConnectionState.Connecting, ConnectionState.Connected, ConnectionState.Disconnected }, states);
+    }
+
+    [Fact]
+    public void UdpSenderSendsLinesToTheListener()
+    {
+        using var listener = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0));
+        var settings = new CommunicationSettings { Layer = Layer.UdpSender };
+        settings.UdpSender.RemotePort = ((IPEndPoint)listener.Client.LocalEndPoint).Port;
+        var communication = new Communication(settings);
+        communication.Connect();
+
+        communication.SendEncapsulated("over udp");
+        var received = listener.ReceiveAsync();
+        Assert.True(received.Wait(5000));
+        Assert.Equal("over udp\r", Encoding.UTF8.GetString(received.Result.Buffer));
+        communication.Disconnect();
+    }
+
+    [Fact]
+    public void JsonObjectsArriveWithTheirTypeAndValues()
+    {
+        var server = new Communication(CommunicationSettings.CreateTcpServer(TestHelpers.FreeTcpPort(), Serialization.Json));
+        var received = new List<object>();
+        server.ObjectReceived += (s, e) => received.Add(e.Payload);
+        server.Connect();
+        var client = new Communication(CommunicationSettings.CreateTcpClient("127.0.0.1", server.Settings.TcpServer.LocalPort, Serialization.Json));
+        client.Connect();
+        TestHelpers.WaitFor(() => client.ConnectionState == ConnectionState.Connected);
+
+        client.Send(new JsonSerializationContainer { Type = "bib", Value = "123" });
+        TestHelpers.WaitFor(() => received.Count == 1);
+
+        var payload = Assert.IsType<JsonSerializationContainer>(received[0]);
+        Assert.Equal(("bib", "123"), (payload.Type, payload.Value));
+        client.Disconnect();
+        server.Disconnect();
+    }
+}
