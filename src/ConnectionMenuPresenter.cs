@@ -3,7 +3,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using evdaro.Wpf.Localization;
+using Localization = evdaro.Wpf.Localization.Localization;
 using evdaro.Wpf.UserControls.Communication;
 
 /// <summary>

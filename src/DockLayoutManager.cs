@@ -46,7 +46,7 @@ abstract class DockLayoutManager
 
     /// <summary>
     /// The control must be a DockablePanel; otherwise the null panel throws when the default name,
-    /// header or OnWindowAdded is used. The default name is the full type name with dots turned
+    /// header or Activate is used. The default name is the full type name with dots turned
     /// into underscores, for example A.B becoming A_B.
     /// </summary>
     public void RegisterPanel(UserControl control, string name = null, string header = null)
@@ -56,12 +56,12 @@ abstract class DockLayoutManager
             name = panel.GetType().FullName.Replace(".","_");
         control.Name = name;
         var index = _dockingManager.Children.Add(control);
-        SetPanelHeader(control, header ?? panel.Header);
+        SetPanelHeader(control, header ?? panel.Title);
         SetPanelCanClose(control, false);
 
         DockingManager.SetCanDock(control, true);
         DockingManager.SetCanDocument(control, true);
-        panel.OnWindowAdded();
+        panel.Activate();
     }
 
     public void SetPanelHeader(FrameworkElement control, string header)
@@ -111,7 +111,7 @@ abstract class DockLayoutManager
         // are lost.
         SaveLayout();
         foreach (DockablePanel element in _dockingManager.Children.OfType<DockablePanel>())
-            element.CloseWindow();
+            element.Deactivate();
 
         _dockingManager.Children.Clear();
     }

@@ -4,7 +4,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using evdaro.Communication;
-using evdaro.Wpf.Localization;
+using Localization = evdaro.Wpf.Localization.Localization;
 using evdaro.Wpf.UserControls.Communication;
 
 /// <summary>

@@ -276,6 +276,14 @@ namespace evdaro.Communication.AlgeTimyUsb
         }
 
         /// <summary>
+        /// Sends the bytes' text, as SendPlain does.
+        /// </summary>
+        public void Send(byte[] data)
+        {
+            SendPlain(System.Text.Encoding.ASCII.GetString(data));
+        }
+
+        /// <summary>
         /// The line is prefixed with DTP and sent encapsulated.
         /// </summary>
         public void PrintLine(string line)

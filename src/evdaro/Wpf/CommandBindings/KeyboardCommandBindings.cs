@@ -7,7 +7,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using evdaro.Common;
 using evdaro.Settings;
 using JsonSerializer = System.Text.Json.JsonSerializer;
 
@@ -269,7 +268,7 @@ namespace evdaro.Wpf.CommandBindings
     /// </summary>
     public void Parse()
     {
-      if (Keys.IsEmpty())
+      if (MessageFormatter.IsNull(Keys))
         return;
 
       // This splits the text written by SetKeys back into words, for example "Control + S" becomes

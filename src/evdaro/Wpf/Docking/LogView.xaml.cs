@@ -20,6 +20,13 @@ internal partial class LogView : UserControl, DockablePanel
         InitializeComponent();
 	}
 
+	/// <summary>
+	/// An active panel shows the log as it is written.
+	/// </summary>
+	public void Activate() => AttachEvents();
+
+	public void Deactivate() => DetachEvents();
+
 	public void DetachEvents()
 	{
 		// Detaching is needed so the feed stops holding this panel and updating it after it is
