@@ -4,9 +4,6 @@ using System.Collections.Generic;
 using System.Management;
 using System.Windows.Threading;
 using ValdeRix.Communication;
-using ValdeRix.Communication.Entities;
-using ValdeRix.Communication.Interfaces;
-using Syncfusion.Licensing;
 using Syncfusion.SfSkinManager;
 
 namespace ValdeRix
@@ -39,15 +36,25 @@ namespace ValdeRix
 				
 				LanraNiaClient = new LanraNiaApi();
 				TimingClient = new Timing();
+				TimingClient.ReconnectDevices();
 				// Called last, after the awaited load, so Startup handlers see loaded settings and
 				// created clients; a second instance never raises Startup.
 				base.OnStartup(e);
 			}
 		}
 
+		/// <summary>
+		/// Raised by base.OnStartup, once the settings and clients exist.
+		/// </summary>
+		private void App_Startup(object sender, StartupEventArgs e)
+		{
+			new MainWindow().Show();
+		}
+
 		protected override void OnExit(ExitEventArgs e)
 		{
-			Settings.Serialize();
+			// A second instance loaded no settings.
+			Settings?.Serialize();
 			base.OnExit(e);
 		}
 	}

@@ -41,7 +41,7 @@ public class LanraNiaApi : NotifyPropertyChanged
         settings = (Application.Current as App).Settings.Value.LanraNia;
         // A missing UniqueId is filled with a fresh GUID here, so ConnectAsync's empty check only
         // fires if it is cleared later.
-        if (Settings.UniqueId.IsEmpty())
+        if (Settings.UniqueId.IsNull())
         {
             Settings.UniqueId = Guid.NewGuid().ToString();
         }
@@ -75,12 +75,12 @@ public class LanraNiaApi : NotifyPropertyChanged
     {
         // Cleared first so a failed or skipped check leaves no stale event showing.
         ConnectDto = null;
-        if (Settings.UniqueId.IsEmpty())
+        if (Settings.UniqueId.IsNull())
         {
             AddLogMessage(Strings.NoUniqueIdSet);
             return;
         }
-        if (Settings.ApiKey.IsEmpty())
+        if (Settings.ApiKey.IsNull())
         {
             AddLogMessage(Strings.NoApiKeySet);
             return;

@@ -6,6 +6,7 @@ using System.Net.Http.Json;
 using System.Text.Json.Serialization;
 using System.Threading.Tasks;
 using System.Windows;
+using evdaro.Communication.Networking;
 using evdaro.Wpf;
 using ValdeRix.Localization;
 
@@ -71,7 +72,7 @@ namespace ValdeRix.Communication
         {
             this.api = api;
             // The time is formatted once, with the precision set when the call is created.
-            Time = new TimeDto { Bib = dto.Bib.ToString(), Time = dto.Runtime.ToRuntimeString((Application.Current as App).Timing.Settings.Precision) };
+            Time = new TimeDto { Bib = dto.Bib.ToString(), Time = dto.Runtime.ToRuntimeString((Application.Current as App).TimingClient.Settings.Precision) };
         }
 
         public bool IsWaiting => Status == ApiCallStatus.Waiting;

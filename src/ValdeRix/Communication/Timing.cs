@@ -5,7 +5,6 @@ using evdaro.Competition;
 using System.IO.Ports;
 using System.Collections.ObjectModel;
 using System.Windows;
-using evdaro.WPF.HelperCode;
 using evdaro.Communication.Timing.Alge;
 
 namespace ValdeRix.Communication;
@@ -75,7 +74,7 @@ public class Timing
             {
                 // Uploads happen inside the dispatcher call, so the list entry exists before the
                 // upload starts.
-                app.LanraNia.UploadRuntime(runtime);
+                app.LanraNiaClient.UploadRuntime(runtime);
             }
         });
 
@@ -94,7 +93,7 @@ public class Timing
     {
       
         Time time = null;
-        if (!timeString.IsEmpty())
+        if (!timeString.IsNull())
         {
             time = Time.ParseRuntime(timeString);
 

@@ -1,0 +1,32 @@
+using System.Text.Json.Serialization;
+using evdaro.Communication.Timing.Raceresult;
+using evdaro.Competition;
+using ValdeRix;
+using Xunit;
+
+public class ProgramSettingsTests
+{
+    [Fact]
+    public async Task SettingsComeBackWithTheirTimingClassAndValues()
+    {
+        var options = new SettingsOptions(Path.Combine(Directory.CreateTempSubdirectory().FullName, "Settings", "settings.json"));
+        var converters = new List<JsonConverter> { new CustomJsonConverter() };
+        var provider = await options.DeserializeFileAsync<ValdeRix.Settings>(null, converters, null);
+        var timing = (RaceresultDecoderTimingSettings)RaceresultDecoderTimingSettings.GetDefaultSettings();
+        timing.TcpClient.RemotePort = 3999;
+        timing.MarkerBib = 42;
+        provider.Value.Timing.Timing = timing;
+        provider.Value.LanraNia.ApiKey = "secret";
+        provider.Value.Timing.Precision = Precision.Thousandths;
+        provider.Serialize();
+
+        var loaded = await options.DeserializeFileAsync<ValdeRix.Settings>(null, converters, null);
+
+        Assert.Null(loaded.ExceptionOnLoading);
+        var loadedTiming = Assert.IsType<RaceresultDecoderTimingSettings>(loaded.Value.Timing.Timing);
+        Assert.Equal((3999, 42), (loadedTiming.TcpClient.RemotePort, loadedTiming.MarkerBib));
+        Assert.Equal(new byte[] { 13, 10 }, loadedTiming.LineEnd);
+        Assert.Equal(("secret", Precision.Thousandths), (loaded.Value.LanraNia.ApiKey, loaded.Value.Timing.Precision));
+        Assert.True(provider.Value.HasNoDifferences(loaded.Value));
+    }
+}
