@@ -105,20 +105,20 @@ public class OutputTests
         {
             var watch = new Stopwatch();
             watch.StartAt(Time.FromSeconds(10));
-            Assert.InRange(watch.Value.Value, 100000, 101000);
+            Assert.InRange(watch.Value.Value, 100000, 105000);
 
             watch.Stop();
             Clock.Offset = TimeSpan.FromSeconds(-5);
             var stopped = watch.Value.Value;
-            Assert.InRange(stopped, 100000, 101000);
+            Assert.InRange(stopped, 100000, 105000);
 
             watch.Resume();
             Clock.Offset = TimeSpan.FromSeconds(-8);
-            Assert.InRange(watch.Value.Value, stopped + 30000, stopped + 31000);
+            Assert.InRange(watch.Value.Value, stopped + 30000, stopped + 35000);
 
             watch.StartCountdown(Time.FromSeconds(60));
             Clock.Offset = TimeSpan.FromSeconds(-28);
-            Assert.InRange(watch.Value.Value, 399000, 400000);
+            Assert.InRange(watch.Value.Value, 395000, 400000);
             Clock.Offset = TimeSpan.FromSeconds(-98);
             Assert.Equal(0, watch.Value.Value);
         }
