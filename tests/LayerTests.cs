@@ -135,4 +135,14 @@ public class LayerTests
         client.Disconnect();
         server.Disconnect();
     }
+
+    [Fact]
+    public void EnumsShowTheirResourceTextsAndReadThemBack()
+    {
+        var converter = System.ComponentModel.TypeDescriptor.GetConverter(typeof(Layer));
+
+        Assert.Equal("TCP Client", converter.ConvertToString(Layer.TcpClient));
+        Assert.Equal(Layer.UdpReceiver, converter.ConvertFromString("UDP Receiver"));
+        Assert.Equal(Layer.Serial, converter.ConvertFromString("Serial"));
+    }
 }

@@ -29,4 +29,22 @@ public class ProgramSettingsTests
         Assert.Equal(("secret", Precision.Thousandths), (loaded.Value.LanraNia.ApiKey, loaded.Value.Timing.Precision));
         Assert.True(provider.Value.HasNoDifferences(loaded.Value));
     }
+
+    [Fact]
+    public void LogKeepsTheSystemInformationAndEachErrorInItsFolder()
+    {
+        var folder = Path.Combine(Directory.CreateTempSubdirectory().FullName, "Logs");
+        var log = new LogService(folder, "machine and program");
+        var entries = new List<LogEventArgs>();
+        log.EntryAdded += (s, e) => entries.Add(e);
+
+        log.Error(new InvalidOperationException("port busy"), "Could not open");
+
+        Assert.Same(log, LogService.Notifier);
+        Assert.Equal(LogLevel.SystemError, entries.Single().Level);
+        var lines = File.ReadAllLines(Directory.GetFiles(folder).Single());
+        Assert.Equal("machine and program", lines[0]);
+        Assert.Contains("Could not open", lines[1]);
+        Assert.Contains(lines, l => l.Contains("port busy"));
+    }
 }
