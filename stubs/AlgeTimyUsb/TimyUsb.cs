@@ -145,6 +145,5 @@ namespace Alge
 
     public class DeviceNeedsToBeDisconnectedEventArgs : EventArgs
     {
-        public TimyUsbDevice Device { get; }
     }
 }

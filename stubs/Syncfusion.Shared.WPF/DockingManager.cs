@@ -43,19 +43,13 @@ namespace Syncfusion.Windows.Tools.Controls
         public static readonly DependencyProperty SideInDockedModeProperty = DependencyProperty.RegisterAttached("SideInDockedMode", typeof(DockSide), typeof(DockingManager));
 
         public static void SetHeader(DependencyObject element, object value) => element.SetValue(HeaderProperty, value);
-        public static object GetHeader(DependencyObject element) => element.GetValue(HeaderProperty);
         public static void SetIcon(DependencyObject element, Brush value) => element.SetValue(IconProperty, value);
-        public static Brush GetIcon(DependencyObject element) => (Brush)element.GetValue(IconProperty);
         public static void SetState(DependencyObject element, DockState value) => element.SetValue(StateProperty, value);
         public static DockState GetState(DependencyObject element) => (DockState)element.GetValue(StateProperty);
         public static void SetCanClose(DependencyObject element, bool value) => element.SetValue(CanCloseProperty, value);
-        public static bool GetCanClose(DependencyObject element) => (bool)element.GetValue(CanCloseProperty);
         public static void SetCanDock(DependencyObject element, bool value) => element.SetValue(CanDockProperty, value);
-        public static bool GetCanDock(DependencyObject element) => (bool)element.GetValue(CanDockProperty);
         public static void SetCanDocument(DependencyObject element, bool value) => element.SetValue(CanDocumentProperty, value);
-        public static bool GetCanDocument(DependencyObject element) => (bool)element.GetValue(CanDocumentProperty);
         public static void SetDockToFill(DependencyObject element, bool value) => element.SetValue(DockToFillProperty, value);
-        public static bool GetDockToFill(DependencyObject element) => (bool)element.GetValue(DockToFillProperty);
         public static void SetSideInDockedMode(DependencyObject element, DockSide value) => element.SetValue(SideInDockedModeProperty, value);
         public static DockSide GetSideInDockedMode(DependencyObject element) => (DockSide)element.GetValue(SideInDockedModeProperty);
 

@@ -24,7 +24,7 @@ namespace Syncfusion.SfSkinManager
 
     public static class SfSkinManager
     {
-        public static readonly Dictionary<string, IThemeSetting> ThemeSettings = new();
+        private static readonly Dictionary<string, IThemeSetting> ThemeSettings = new();
 
         public static readonly DependencyProperty ThemeProperty = DependencyProperty.RegisterAttached("Theme", typeof(Theme), typeof(SfSkinManager));
 
@@ -34,7 +34,6 @@ namespace Syncfusion.SfSkinManager
 
         public static void SetTheme(DependencyObject element, Theme theme) => element.SetValue(ThemeProperty, theme);
 
-        public static Theme GetTheme(DependencyObject element) => (Theme)element.GetValue(ThemeProperty);
     }
 
     public abstract class ThemeSettingsBase : IThemeSetting
