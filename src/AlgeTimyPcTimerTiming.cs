@@ -90,7 +90,7 @@ internal class AlgeTimyPcTimerTiming : evdaro.Communication.Timing.Timing
 
             if (line[..1] is "P" or "C" or "T" or "c" or "t" or "D" or "d")
             {
-                if (line.Length < 8)
+                if (line.Length < 9)
                 {
                     return false;
                 }

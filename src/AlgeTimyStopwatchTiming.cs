@@ -120,18 +120,18 @@ internal class AlgeTimyStopwatchTiming : evdaro.Communication.Timing.Timing
                 Channel = channelType
             });
 
-            // Bibs "tn" and "tm" also carry a run time, and "ct" a total time, read from 13
+            // Bibs "tn" and "tm" also carry a run time, and "ct" a total time, read from at most 13
             // characters at position 10. Duplicated impulses never raise either.
             if (bib == "tn" || bib == "tm")
             {
                 if (channelType != ChannelTypes.Duplicated)
                 {
-                    timing.OnRuntimeReceived(new ChannelTimeEventArgs(id, Time.ParseRuntime(line.Substring(10, 13)), channelType));
+                    timing.OnRuntimeReceived(new ChannelTimeEventArgs(id, Time.ParseRuntime(line.Substring(10, Math.Min(13, line.Length - 10))), channelType));
                 }
             }
 
             if (bib == "ct" && channelType != ChannelTypes.Duplicated)
-                timing.OnTotaltimeReceived(new ChannelTimeInfoEventArgs(id, Time.ParseRuntime(line.Substring(10, 13)), channelType));
+                timing.OnTotaltimeReceived(new ChannelTimeInfoEventArgs(id, Time.ParseRuntime(line.Substring(10, Math.Min(13, line.Length - 10))), channelType));
         }
 
         // Impulse lines also return false; only stage lines return true.

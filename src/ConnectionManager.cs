@@ -25,14 +25,15 @@ internal class ConnectionManager
     }
 
     /// <summary>
-    /// Connected when every enabled communication is, Disconnected when none is, else Connecting.
+    /// Disconnected when every enabled communication is (or none is enabled), Connected when all
+    /// are, else Connecting.
     /// </summary>
     public ConnectionState ConnectionState
     {
         get
         {
             var enabled = Communications.Where(c => c.Settings.Enabled).ToList();
-            if (!enabled.Any(c => c.ConnectionState == ConnectionState.Connected))
+            if (enabled.All(c => c.ConnectionState == ConnectionState.Disconnected))
                 return ConnectionState.Disconnected;
             if (enabled.All(c => c.ConnectionState == ConnectionState.Connected))
                 return ConnectionState.Connected;

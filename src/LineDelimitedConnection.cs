@@ -191,6 +191,9 @@ internal abstract class LineDelimitedConnection : CommunicationBase
 
                 OnObjectReceived(arg);
                 return;
+            case Serialization.Bytes:
+                // Already raised as BytesReceived in HandleData.
+                return;
             default:
                 throw new ArgumentOutOfRangeException();
         }

@@ -4,7 +4,7 @@ internal static class LineParsing
 {
     /// <summary>
     /// Joins two optional parts and marks a missing one with "?": ("A", "B") gives "A B", ("A", "")
-    /// gives "A ?", ("", "B") gives "?B", and two missing parts give "".
+    /// gives "A ?", ("", "B") gives "? B", and two missing parts give "".
     /// </summary>
     public static string JoinNonEmpty(string a, string b)
     {
@@ -17,7 +17,7 @@ internal static class LineParsing
         }
         else if (aEmpty)
         {
-            ret = "?" + b;
+            ret = "? " + b;
         }
         else if (bEmpty)
         {

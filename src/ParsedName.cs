@@ -2,7 +2,7 @@ using System.Text.RegularExpressions;
 
 internal class ParsedName
 {
-    private static Regex _pattern = new Regex("^-\\d{1,9}$");
+    private static Regex _pattern = new Regex("^(\\D*)(\\d{1,9})(\\D*)$");
 
     public string Original { get; internal set; }
     public string Prefix { get; internal set; }

@@ -108,6 +108,9 @@ internal static class TimeSpanExtensions
             retVal += StringResources.Get(10549);
         }
 
+        // The rest is written from the absolute value, as the fraction below is.
+        timeSpan = timeSpan.Duration();
+
         if (timeSpan.Hours > 0)
         {
             retVal += timeSpan.Hours + ":" + timeSpan.Minutes.ToString(StringResources.Get(10545)) + ":" + timeSpan.Seconds.ToString(StringResources.Get(10545));
@@ -218,15 +221,10 @@ internal static class TimeSpanExtensions
     }
 
     /// <summary>
-    /// With a null timeSpan2 the value comes back unrounded. Otherwise the difference is rounded.
+    /// A null timeSpan2 counts as zero; the difference is rounded.
     /// </summary>
     public static TimeSpan SubtractOptionalRounded(this TimeSpan timeSpan, TimeSpan? timeSpan2, Precision precision)
     {
-        if (timeSpan2 == null)
-        {
-            return timeSpan;
-        }
-
         return timeSpan.SubtractAndRound(timeSpan2.GetValueOrDefault(), precision);
     }
 

@@ -39,6 +39,12 @@ public class ConnectionTests
         Assert.Equal(ConnectionState.Disconnected, manager.ConnectionState);
         Assert.Equal(new[] { ConnectionState.Connecting, ConnectionState.Connected }, states.Take(2));
         Assert.Equal(ConnectionState.Disconnected, states.Last());
+
+        // A lone TCP client that finds no server keeps retrying: Connecting.
+        var retrying = new PortConnectionManager(new Port(CommunicationSettings.CreateTcpClient("127.0.0.1", TestHelpers.FreeTcpPort())));
+        retrying.Connect();
+        Assert.Equal(ConnectionState.Connecting, retrying.ConnectionState);
+        retrying.Disconnect();
     }
 
     [Fact]

@@ -26,14 +26,13 @@ public class DecoderTests
         timing.StageReceived += (s, e) => stages.Add(e);
         timing.LineReceived += (s, e) => lines.Add(e.Line);
 
-        pty.Write("C0012 c1  12:34:56.1234\rT0007 tn      12.3456  \rd0007 tm      13.0000 \rT0008 ct    1:02.5     \rA0003\ra0004\r");
-        TestHelpers.WaitFor(() => lines.Count == 6);
+        pty.Write("C0012 c1  12:34:56.1234\rT0007 tn      12.3456  \rd0007 tm      13.0000 \rT0008 ct    1:02.5     \rA0003\ra0004\rT0009 tn  00:00:12.345\r");
+        TestHelpers.WaitFor(() => lines.Count == 7);
 
-        Assert.Equal(4, impulses.Count);
+        Assert.Equal(5, impulses.Count);
         Assert.Equal(("c1", 452961234, ChannelTypes.Regular), (impulses[0].Name, impulses[0].EventTime.Value, impulses[0].Channel));
         Assert.Equal(ChannelTypes.Duplicated, impulses[2].Channel);
-        var runtime = Assert.Single(runtimes);
-        Assert.Equal((7, 123456), (runtime.Number, runtime.EventTime.Value));
+        Assert.Equal(new[] { (7, 123456), (9, 123450) }, runtimes.Select(e => (e.Number, e.EventTime.Value)));
         Assert.Equal((8, 625000), (totals.Single().Number, totals.Single().EventTime.Value));
         Assert.Equal(new[] { (3, StageTypes.Finish), (4, StageTypes.Start) }, stages.Select(e => (e.Number, e.Type)));
 

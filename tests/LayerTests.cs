@@ -117,7 +117,7 @@ public class LayerTests
     }
 
     [Fact]
-    public void JsonObjectsArriveWithTheirTypeAndValues()
+    public void JsonObjectsArriveWithTheirTypeAndValuesAndBytesAsSent()
     {
         var server = new Communication(CommunicationSettings.CreateTcpServer(TestHelpers.FreeTcpPort(), Serialization.Json));
         var received = new List<object>();
@@ -132,6 +132,19 @@ public class LayerTests
 
         var payload = Assert.IsType<JsonSerializationContainer>(received[0]);
         Assert.Equal(("bib", "123"), (payload.Type, payload.Value));
+
+        // A Bytes communication takes a line end as bytes too, and stays connected.
+        var bytesClient = new Communication(CommunicationSettings.CreateTcpClient("127.0.0.1", server.Settings.TcpServer.LocalPort, Serialization.Bytes));
+        var bytes = new List<byte>();
+        bytesClient.BytesReceived += (s, e) => bytes.AddRange(e.Bytes);
+        bytesClient.Connect();
+        TestHelpers.WaitFor(() => server.ConnectedClientCount == 2 && bytesClient.ConnectionState == ConnectionState.Connected);
+        server.SendEncapsulated("ab");
+        TestHelpers.WaitFor(() => bytes.Count == 3);
+        Thread.Sleep(100);
+        Assert.Equal("ab\r", Encoding.ASCII.GetString(bytes.ToArray()));
+        Assert.Equal(ConnectionState.Connected, bytesClient.ConnectionState);
+        bytesClient.Disconnect();
         client.Disconnect();
         server.Disconnect();
     }

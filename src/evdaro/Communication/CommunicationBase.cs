@@ -306,8 +306,7 @@ namespace evdaro.Communication
             get
             {
                 var information = "";
-                // A Layer value outside these cases leaves the layer part empty, giving ",
-                // Lines)".
+                // A Layer value outside these cases leaves the layer part empty, giving ", Lines".
                 switch (Layer)
                 {
                     case Layer.Serial:
@@ -327,9 +326,8 @@ namespace evdaro.Communication
                         break;
                 }
 
-                // The closing parenthesis here has no opening partner in this string, and the
-                // format is "<layer> (<layer settings>), <serialization>)".
-                information = $"{information}, {Serialization})";
+                // The format is "<layer> (<layer settings>), <serialization>".
+                information = $"{information}, {Serialization}";
                 return information;
             }
         }
@@ -342,9 +340,9 @@ namespace evdaro.Communication
 
         public override string ToString()
         {
-            // An empty or null Description adds no prefix, e.g. "TCP Client (...), Lines))" versus
-            // "Timer, TCP Client (...), Lines))".
-            return (string.IsNullOrEmpty(Description) ? "" : Description + ", ") + LayerInformation + ")";
+            // An empty or null Description adds no prefix, e.g. "TCP Client (...), Lines" versus
+            // "Timer, TCP Client (...), Lines".
+            return (string.IsNullOrEmpty(Description) ? "" : Description + ", ") + LayerInformation;
         }
     }
     #endregion

@@ -13,9 +13,9 @@ namespace evdaro.Wpf.Windows
     internal partial class InputWindow : System.Windows.Window
     {
         /// <summary>
-        /// Read into IsAccepted after the dialog closes. It starts true and only Enter clears it.
+        /// Read into IsAccepted after the dialog closes. It starts false and only Enter sets it.
         /// </summary>
-        private bool triggeredOK = true;
+        private bool triggeredOK;
 
         public InputWindow()
         {
@@ -87,7 +87,7 @@ namespace evdaro.Wpf.Windows
             }
             if (e.Key == Key.Enter)
             {
-                triggeredOK = false;
+                triggeredOK = true;
                 Close();
             }
         }
