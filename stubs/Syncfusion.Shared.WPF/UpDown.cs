@@ -11,7 +11,7 @@ namespace Syncfusion.Windows.Shared
     public class UpDown : TextBox
     {
         public static readonly DependencyProperty ValueProperty = DependencyProperty.Register("Value", typeof(double?), typeof(UpDown),
-            new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, (d, e) => ((UpDown)d).ShowValue()));
+            new PropertyMetadata(null, (d, e) => ((UpDown)d).ShowValue()));
 
         private bool _updating;
 
