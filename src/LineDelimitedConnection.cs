@@ -252,7 +252,7 @@ internal abstract class LineDelimitedConnection : CommunicationBase
                 return;
             case Serialization.Json:
                 var values = Serialize(obj);
-                _stream.Write(values, 0, values.Length);
+                Send(values);
                 break;
             default:
                 throw new ArgumentOutOfRangeException();

@@ -114,6 +114,16 @@ public class LayerTests
         Assert.True(received.Wait(5000));
         Assert.Equal("over udp\r", Encoding.UTF8.GetString(received.Result.Buffer));
         communication.Disconnect();
+
+        settings.Serialization = Serialization.Json;
+        var json = new Communication(settings);
+        json.Connect();
+        json.Send(new JsonSerializationContainer { Type = "bib", Value = "123" });
+        received = listener.ReceiveAsync();
+        Assert.True(received.Wait(5000));
+        Assert.Equal("{\"$type\":\"evdaro.Communication.JsonSerializationContainer, evdaro.Wpf.Easy.Integration\",\"Value\":\"123\",\"Type\":\"bib\"}\r",
+            Encoding.UTF8.GetString(received.Result.Buffer));
+        json.Disconnect();
     }
 
     [Fact]
