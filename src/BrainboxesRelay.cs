@@ -25,6 +25,7 @@ class BrainboxesRelay : evdaro.Communication.Communication
         }
         catch (System.Exception ex)
         {
+            throw;
         }
     }
 
@@ -49,6 +50,7 @@ class BrainboxesRelay : evdaro.Communication.Communication
         }
         catch (System.Exception ex)
         {
+            throw;
         }
     }
 }

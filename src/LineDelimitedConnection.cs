@@ -37,6 +37,7 @@ internal abstract class LineDelimitedConnection : CommunicationBase
         {
             Formatting = Formatting.None,
             TypeNameHandling = TypeNameHandling.Auto,
+            SerializationBinder = new KnownTypesBinder(typeof(LineDelimitedConnection).Assembly),
             NullValueHandling = NullValueHandling.Ignore
         };
         _jsonSerializerSettings.Converters.Add(new StringEnumConverter());
@@ -177,6 +178,12 @@ internal abstract class LineDelimitedConnection : CommunicationBase
                 return;
             case Serialization.Json:
                 object obj = null;
+                // Serialize writes the line begin before the JSON.
+                if (data.AsSpan().StartsWith(closure.LineBegin))
+                {
+                    data = data[closure.LineBegin.Length..];
+                }
+
                 try
                 {
                     obj = JsonConvert.DeserializeObject(System.Text.Encoding.UTF8.GetString(data),

@@ -39,10 +39,12 @@ internal class RtnmCommunication : evdaro.Communication.Communication
 
         try
         {
+            udp?.Close();
             if (ActiveSettings.Layer == Layer.UdpSender)
             {
                 udp = new UdpClient();
-                // If parsing or connecting fails, udp stays null and UdpSend then fails silently.
+                // If parsing or connecting fails, udp is closed and null, and UdpSend then fails
+                // silently.
                 udp.Connect(new IPEndPoint(IPAddress.Parse(ActiveSettings.UdpSender.RemoteHost), 51700));
             }
             else
@@ -52,6 +54,7 @@ internal class RtnmCommunication : evdaro.Communication.Communication
         }
         catch (Exception)
         {
+            udp?.Close();
             udp = null;
         }
     }

@@ -47,7 +47,7 @@ internal class TcpClientLayer : LineDelimitedConnection
             _tcpClient.BeginConnect(remoteAddress.Address,
                 _communication.Settings.TcpClient.RemotePort, EndConnect, null);
         }
-        catch (Exception) { }
+        catch (Exception) { ChangeConnectionState(ConnectionState.Disconnected); }
     }
 
     private void EndConnect(IAsyncResult ar)
@@ -74,11 +74,11 @@ internal class TcpClientLayer : LineDelimitedConnection
         catch (Exception)
         {
             // A failed connect retries after one second on the callback thread, and keeps doing so
-            // until Disconnect sets isOpen.
+            // until Disconnect sets isOpen, also while it waits.
             if (!isOpen)
             { 
                 Thread.Sleep(1000);
-                Reconnect();
+                if (!isOpen) Reconnect();
             }
             return;
         }

@@ -53,6 +53,7 @@ class TcpClientSession : LineDelimitedConnection
 
     public override void Disconnect()
     {
+        TcpClient.Close();
         ChangeConnectionState(ConnectionState.Disconnected);
     }
 

@@ -176,6 +176,15 @@ class TcpServerTransport : CommunicationBase
             Listener = null;
         }
 
+        // Each session leaves through its own state change, which removes it from the list.
+        List<TcpClientSession> clients;
+        lock (Clients)
+        {
+            clients = Clients.ToList();
+        }
+
+        clients.ForEach(client => client.Disconnect());
+
         ChangeConnectionState(ConnectionState.Disconnected);
     }
 

@@ -22,6 +22,7 @@ internal class UdpSenderConnection : LineDelimitedConnection
         isOpen = false;
         ChangeConnectionState(ConnectionState.Connecting);
 
+        _socket?.Dispose();
         _socket = new UdpClient();
 
         try

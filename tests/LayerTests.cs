@@ -39,6 +39,20 @@ public class LayerTests
         Assert.False(listener.AcceptTcpClientAsync().Wait(1500));
         Assert.Equal(ConnectionState.Disconnected, communication.ConnectionState);
         listener.Stop();
+
+        // Connecting again while the first attempt still retries replaces it: after Disconnect
+        // nothing connects to a server that comes up later.
+        var port = TestHelpers.FreeTcpPort();
+        var retrying = new Communication(CommunicationSettings.CreateTcpClient("127.0.0.1", port));
+        retrying.Connect();
+        Thread.Sleep(200);
+        retrying.Connect();
+        Thread.Sleep(200);
+        retrying.Disconnect();
+        var late = new TcpListener(IPAddress.Loopback, port);
+        late.Start();
+        Assert.False(late.AcceptTcpClientAsync().Wait(2500));
+        late.Stop();
     }
 
     [Fact]
@@ -69,7 +83,13 @@ public class LayerTests
         first.Close();
         TestHelpers.WaitFor(() => communication.ConnectedClientCount == 1);
         Assert.Equal(new[] { ConnectionState.Connected, ConnectionState.Connected, ConnectionState.Disconnected }, clientStates);
+
+        // Stopping the server closes the clients still connected.
         communication.Disconnect();
+        second.ReceiveTimeout = 5000;
+        Assert.Equal(0, second.GetStream().Read(new byte[1]));
+        Assert.Equal(ConnectionState.Disconnected, clientStates[^1]);
+        Assert.Equal(4, clientStates.Count);
         second.Close();
     }
 
@@ -142,6 +162,12 @@ public class LayerTests
 
         var payload = Assert.IsType<JsonSerializationContainer>(received[0]);
         Assert.Equal(("bib", "123"), (payload.Type, payload.Value));
+
+        // A type outside the library named in a line is not created; the line is dropped.
+        client.SendPlain("{\"$type\":\"System.Text.StringBuilder, System.Private.CoreLib\"}\r");
+        client.Send(new JsonSerializationContainer { Type = "bib", Value = "124" });
+        TestHelpers.WaitFor(() => received.Count >= 2);
+        Assert.Equal("124", Assert.IsType<JsonSerializationContainer>(Assert.Single(received.Skip(1))).Value);
 
         // A Bytes communication takes a line end as bytes too, and stays connected.
         var bytesClient = new Communication(CommunicationSettings.CreateTcpClient("127.0.0.1", server.Settings.TcpServer.LocalPort, Serialization.Bytes));

@@ -64,7 +64,7 @@ public class OutputTests
     }
 
     [Fact]
-    public void RelaySwitchesAndPulsesOverTcp()
+    public void RelaySwitchesPulsesAndReportsFailedSends()
     {
         var listener = new TcpListener(IPAddress.Loopback, 0);
         listener.Start();
@@ -82,6 +82,16 @@ public class OutputTests
         Assert.Equal("RLY1\rRLY0\rRLY1\r", device.GetStream().ReadText(15));
         relay.Disconnect();
         listener.Stop();
+
+        // Over UDP to a port where nobody listens, the refused command reaches the caller.
+        settings.Layer = Layer.UdpSender;
+        settings.UdpSender.RemotePort = TestHelpers.FreeUdpPort();
+        relay.Connect();
+        relay.SetRelay(1, true);
+        Thread.Sleep(100);
+        Assert.Throws<SocketException>(() => relay.SetRelay(1, false));
+        Assert.Throws<SocketException>(() => relay.SetRelayPulse(1, true, TimeSpan.FromMilliseconds(100)));
+        relay.Disconnect();
     }
 
     [Fact]

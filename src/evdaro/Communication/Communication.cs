@@ -38,9 +38,9 @@ namespace evdaro.Communication
 
         public override void Connect()
         {
-            // Reconnecting first tears down the current transport, so its handlers are detached
-            // and it is disposed before a new one replaces it.
-            if (ConnectionState == evdaro.Communication.ConnectionState.Connected) Disconnect();
+            // Reconnecting first tears down the current transport, connected, still connecting or
+            // failed, so its handlers are detached and it is disposed before a new one replaces it.
+            if (_communicationBase != null) Disconnect();
 
             // With disabled settings nothing is created and base.Connect is skipped, so a
             // previously connected instance stays disconnected.

@@ -78,7 +78,7 @@ namespace evdaro.Communication.Serial
                         if (guid != null && guid.ToString().ToUpper() == "{4d36e978-e325-11ce-bfc1-08002be10318}".ToUpper())
                         {
                             String deviceIdein = devices.GetPropertyValue("Caption").ToString();
-                            String manufacturer = devices.GetPropertyValue("Manufacturer").ToString();
+                            String manufacturer = devices.GetPropertyValue("Manufacturer")?.ToString();
                             String deviceId = devices.GetPropertyValue("PnpDeviceId").ToString();
                             // The port name comes from the device's registry parameters, and an
                             // empty string is used when the value is missing.
