@@ -2,12 +2,11 @@ using evdaro.Competition;
 using Microsoft.EntityFrameworkCore;
 
 /// <summary>
-/// Every constructor overwrites the shared static path, so OnConfiguring uses the path from the
-/// most recently constructed context.
+/// Each context keeps the path it was constructed with, and OnConfiguring uses it.
 /// </summary>
 public class CompetitionDbContext : DbContext
 {
-    private static string _filename;
+    private readonly string _filename;
 
     public CompetitionDbContext(string connectionString)
     {

@@ -29,10 +29,12 @@ public class NewtonsoftSettingsProvider<T>
     public NewtonsoftSettingsProvider()
     {
         // With Auto, a $type field is written wherever the runtime type differs from the declared
-        // type and is honoured on reading, so derived types round-trip.
+        // type and is honoured on reading for types of T's assembly and of this library, so
+        // derived types round-trip.
         _options = new JsonSerializerSettings()
         {
             TypeNameHandling = TypeNameHandling.Auto,
+            SerializationBinder = new KnownTypesBinder(typeof(T).Assembly, typeof(NewtonsoftSettingsProvider<>).Assembly),
             Converters = new System.Collections.Generic.List<JsonConverter>(),
         };
     }
@@ -54,7 +56,7 @@ public class NewtonsoftSettingsProvider<T>
                 using (var reader = new StreamReader(filename))
                 {
                     var json = await reader.ReadToEndAsync();
-                    this.Value = JsonConvert.DeserializeObject<T>(json, _options);
+                    this.Value = JsonConvert.DeserializeObject<T>(json, _options) ?? new T();
                 }
             }
             this.ExceptionOnLoading = null;
@@ -77,11 +79,11 @@ public class NewtonsoftSettingsProvider<T>
     {
         try
         {
-            // Opening with append false truncates the existing file before the JSON string is
-            // built. No event is raised and no snapshot is kept.
+            // The JSON string is built before opening with append false truncates the existing
+            // file. No event is raised and no snapshot is kept.
+            var json = JsonConvert.SerializeObject(Value, _options);
             using (var writer = new StreamWriter(_filename, false))
             {
-                var json = JsonConvert.SerializeObject(Value, _options);
                 await writer.WriteAsync(json);
             }
             this.ExceptionOnSaving = null;
@@ -100,9 +102,9 @@ public class NewtonsoftSettingsProvider<T>
     {
         try
         {
+            var json = JsonConvert.SerializeObject(Value, _options);
             using (var writer = new StreamWriter(_filename, false))
             {
-                var json = JsonConvert.SerializeObject(Value, _options);
                 writer.Write(json);
             }
             this.ExceptionOnSaving = null;

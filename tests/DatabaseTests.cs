@@ -105,5 +105,14 @@ public class DatabaseTests
         var run = loader.GetContext().Runs.Single();
         Assert.Equal((3, 12345), (run.Bib, run.Runtime.Value));
         loader.CloseContext();
+
+        // Two competitions made before either is used each keep their own file.
+        using var first = new RaceCompetition(TempFile("first.db"));
+        using var second = new RaceCompetition(TempFile("second.db"));
+        first.EnsureCreated();
+        second.EnsureCreated();
+        first.Runs.Add(new Run { Bib = 4 });
+        first.SaveChanges();
+        Assert.Empty(second.Runs);
     }
 }

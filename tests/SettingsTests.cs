@@ -8,6 +8,7 @@ public class SettingsTests
         public string Name { get; set; } = "default";
         public TimeSpan Interval { get; set; } = TimeSpan.FromMinutes(5);
         public Shape Shape { get; set; } = new Shape();
+        public object Tag { get; set; }
     }
 
     public class Shape
@@ -30,6 +31,7 @@ public class SettingsTests
         Assert.Equal("default", provider.Value.Name);
         Assert.Null(provider.ExceptionOnLoading);
 
+        var tempFiles = Directory.GetFiles(Path.GetTempPath(), "*.tmp");
         var changes = new List<(string, string)>();
         provider.SettingsSerialized += (s, e) => changes.Add((e.OldValue.Name, e.NewValue.Name));
         provider.Value.Name = "first";
@@ -42,6 +44,17 @@ public class SettingsTests
         var loaded = new JsonSettingsProvider<Options>().Load(path).Value;
         Assert.Equal(("second", TimeSpan.FromSeconds(90)), (loaded.Name, loaded.Interval));
         Assert.Null(provider.ExceptionOnSerializing);
+
+        // The saves leave no temporary file behind (another test's may come and go meanwhile).
+        Assert.DoesNotContain(Directory.GetFiles(Path.GetTempPath(), "*.tmp").Except(tempFiles), f =>
+        {
+            try { return File.ReadAllText(f) is var text && (text.Contains("\"first\"") || text.Contains("\"second\"")); }
+            catch (IOException) { return false; }
+        });
+
+        // A file that holds only null loads as defaults.
+        File.WriteAllText(path, "null");
+        Assert.Equal("default", (await new JsonSettingsProvider<Options>().LoadAsync(path)).Value.Name);
     }
 
     [Fact]
@@ -75,5 +88,15 @@ public class SettingsTests
         var broken = await new NewtonsoftSettingsProvider<Options>().LoadAsync(path);
         Assert.Equal("default", broken.Value.Name);
         Assert.NotNull(broken.ExceptionOnLoading);
+
+        // A type from outside the settings' and the library's assemblies is not created.
+        File.WriteAllText(path, "{\"Tag\":{\"$type\":\"System.Text.StringBuilder, System.Private.CoreLib\"}}");
+        var foreign = await new NewtonsoftSettingsProvider<Options>().LoadAsync(path);
+        Assert.Null(foreign.Value.Tag);
+        Assert.NotNull(foreign.ExceptionOnLoading);
+
+        // An empty file loads as defaults.
+        File.WriteAllText(path, "");
+        Assert.Equal("default", (await new NewtonsoftSettingsProvider<Options>().LoadAsync(path)).Value.Name);
     }
 }

@@ -4,6 +4,7 @@ using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
 using evdaro.Competition;
+using Microsoft.Data.Sqlite;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Storage.ValueConversion;
 
@@ -34,8 +35,9 @@ namespace evdaro.EntityFramework
 
         protected override void OnConfiguring(DbContextOptionsBuilder optionsBuilder)
         {
-            // Quoting the filename keeps paths with spaces or semicolons as one value.
-            var connectionstring = "Data Source='" + _filename + "';";
+            // The builder quotes the filename, so paths with spaces, semicolons or quotes stay one
+            // value.
+            var connectionstring = new SqliteConnectionStringBuilder { DataSource = _filename }.ToString();
 
             optionsBuilder.UseSqlite(connectionstring);
             base.OnConfiguring(optionsBuilder);

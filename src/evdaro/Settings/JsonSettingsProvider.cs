@@ -70,7 +70,7 @@ namespace evdaro.Settings
                 else
                 {
                     var json = File.ReadAllText(filename);
-                    Value = JsonSerializer.Deserialize<T>(json, _options);
+                    Value = JsonSerializer.Deserialize<T>(json, _options) ?? new T();
                 }
                 ExceptionOnLoading = null;
             }
@@ -111,7 +111,7 @@ namespace evdaro.Settings
                 else
                 {
                     var json = File.ReadAllText(filename);
-                    Value = JsonSerializer.Deserialize<T>(json, _options);
+                    Value = JsonSerializer.Deserialize<T>(json, _options) ?? new T();
                 }
                 ExceptionOnLoading = null;
             }
@@ -140,10 +140,11 @@ namespace evdaro.Settings
         /// </summary>
         public async Task SerializeAsync()
         {
+            string tempFile = null;
             try
             {
-                // A fresh temp file is created on every save.
-                var tempFile = Path.GetTempFileName();
+                // A fresh temp file is created on every save, and deleted after it.
+                tempFile = Path.GetTempFileName();
 
                 using (var stream = new FileStream(tempFile, FileMode.Create))
                     await JsonSerializer.SerializeAsync(stream, Value, _options);
@@ -156,6 +157,10 @@ namespace evdaro.Settings
             catch (Exception ex)
             {
                 ExceptionOnSerializing = ex;
+            }
+            finally
+            {
+                if (tempFile != null) File.Delete(tempFile);
             }
 
             // Fires even when the save failed, so listeners must check ExceptionOnSerializing. The
@@ -170,14 +175,15 @@ namespace evdaro.Settings
         /// </summary>
         public void Serialize()
         {
+            string tempFile = null;
             try
             {
-                var tempFile = Path.GetTempFileName();
+                tempFile = Path.GetTempFileName();
 
                 // The writer is disposed before the stream, which flushes buffered JSON into the
-                // file before the copy.
+                // file before the copy. It indents as the async save does.
                 using (var stream = new FileStream(tempFile, FileMode.Create))
-                using (var writer = new Utf8JsonWriter(stream))
+                using (var writer = new Utf8JsonWriter(stream, new JsonWriterOptions { Indented = _options.WriteIndented }))
                     JsonSerializer.Serialize(writer, Value, _options);
 
                 File.Copy(tempFile, _filename, true);
@@ -186,6 +192,10 @@ namespace evdaro.Settings
             catch (Exception ex)
             {
                 ExceptionOnSerializing = ex;
+            }
+            finally
+            {
+                if (tempFile != null) File.Delete(tempFile);
             }
 
             OnSettingsSerialized();
