@@ -94,13 +94,13 @@ class RaceresultDecoder : Timing
             return false;
         }
 
-        if (p.Length < 6)
+        // A leading "P" field shifts every following field by one.
+        int posId = p[0].Trim() == "P" ? 1 : 0;
+
+        if (p.Length < posId + 6)
         {
             return false;
         }
-
-        // A leading "P" field shifts every following field by one.
-        int posId = p[0].Trim() == "P" ? 1 : 0;
 
         int messageId = 0;
 

@@ -8,7 +8,7 @@ class RaceresultRawDataExporter : Timing
 {
     readonly RaceresultRawDataExporterTimingSettings _settings;
     private DateTime _lastDecoderReceived = new DateTime();
-    private CultureInfo _postformat = new CultureInfo("de-DE");
+    private CultureInfo _postformat = CultureInfo.InvariantCulture;
 
     public RaceresultRawDataExporterTimingSettings Settings
     {
@@ -44,8 +44,8 @@ class RaceresultRawDataExporter : Timing
 
         int position = 0;
 
-        // The first field must be an integer id, otherwise the line is rejected.
-        if(Int32.TryParse(p[position++], out int id))
+        // The line needs six fields, the first an integer id; otherwise it is rejected.
+        if(p.Length >= 6 && Int32.TryParse(p[position++], out int id))
         {
             string bib = p[position++];
             string miscdata = p[position++];

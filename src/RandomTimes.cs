@@ -65,7 +65,8 @@ internal static class RandomTimes
         List<T> subset = new();
 
         // Retries until enough distinct items are found; duplicates in the list count as one, so
-        // too few distinct values loops forever.
+        // with too few distinct values each of them is returned once.
+        count = Math.Min(count, list.Distinct().Count());
         while (subset.Count < count)
         {
             var item = list[(int)RandomDouble(0, list.Count)];

@@ -99,7 +99,7 @@ class TagHeuerTHCOM08Timing : Timing
                     Channel = channelType
                 });
 
-                return false;
+                return true;
             }
         }
         return false;               

@@ -111,9 +111,10 @@ internal static class TimeSpanExtensions
         // The rest is written from the absolute value, as the fraction below is.
         timeSpan = timeSpan.Duration();
 
-        if (timeSpan.Hours > 0)
+        // Whole days count as hours.
+        if (timeSpan.TotalHours >= 1)
         {
-            retVal += timeSpan.Hours + ":" + timeSpan.Minutes.ToString(StringResources.Get(10545)) + ":" + timeSpan.Seconds.ToString(StringResources.Get(10545));
+            retVal += (int)timeSpan.TotalHours + ":" + timeSpan.Minutes.ToString(StringResources.Get(10545)) + ":" + timeSpan.Seconds.ToString(StringResources.Get(10545));
         }
         else if (timeSpan.Minutes > 0)
         {

@@ -139,6 +139,7 @@ public class DecoderTests
         var passing = Assert.Single(passings);
         Assert.Equal((123, "Lap 2", true, 432012340), (passing.Number, passing.Name, passing.IsActive, passing.EventTime.Value));
         Assert.All(impulses, e => Assert.Equal("Ziellinie", e.Name));
+        Assert.False(timing.ParseLine("P;9;123;0;12:00:05;0"));
         timing.Disconnect();
         listener.Stop();
     }
@@ -183,12 +184,13 @@ public class DecoderTests
 
         using var exporter = new TcpClient("127.0.0.1", settings.TcpServer.LocalPort);
         var writer = new StreamWriter(exporter.GetStream()) { AutoFlush = true };
-        writer.Write("12 123 x 43201,234 d C 80 a b Lap 2\r\n13 0 x 43202,5 d C\r\n");
+        writer.Write("12 123 x 43201.234 d C 80 a b Lap 2\r\n13 0 x 43202:5 d C\r\n");
         TestHelpers.WaitFor(() => impulses.Count == 1);
 
         var passing = Assert.Single(passings);
         Assert.Equal((123, "Lap 2", 432012340), (passing.Number, passing.Name, passing.EventTime.Value));
         Assert.Equal(("Ziellinie", 432025000), (impulses[0].Name, impulses[0].EventTime.Value));
+        Assert.False(timing.ParseLine("14 123 x 43203.1"));
         timing.Disconnect();
     }
 

@@ -52,6 +52,8 @@ public class TimeTests
         Assert.Equal("-0:01.50", new Time(-15000).ToRuntimeString(Precision.Hundredths));
         Assert.Equal("   0:05", Time.FromSeconds(5).ToAlgeDisplayString(Precision.Seconds));
         Assert.Equal(" 0:05.1", Time.FromSeconds(5.19m).ToAlgeDisplayString(Precision.Tenths));
+        // A negative span: its sign text once, then minutes and seconds of the absolute value.
+        Assert.StartsWith(StringResources.Get(10549) + "1:", TimeSpan.FromSeconds(-61.5).ToPreciseString(Precision.Tenths));
     }
 
     [Theory]
