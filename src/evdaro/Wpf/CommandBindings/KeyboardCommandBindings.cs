@@ -104,9 +104,9 @@ namespace evdaro.Wpf.CommandBindings
         return;
 
       // When a text box has focus don't fire bindings with
-      // keys used for typing and navigation
+      // keys used for typing and navigation; with Control or Alt they are no typing
       var tb = Keyboard.FocusedElement as TextBox;
-      if (tb != null)
+      if (tb != null && (spec._modifierKeys & (ModifierKeys.Control | ModifierKeys.Alt)) == ModifierKeys.None)
       {
         var key = e.Key;
         // These ranges rely on the Key enum being contiguous: D0 to D9, A to Z, and Left, Up,
@@ -326,10 +326,14 @@ namespace evdaro.Wpf.CommandBindings
           return false;
 
       // make sure no modifier key is pressed that shouldn't be
-      if (_modifierKeys == ModifierKeys.None)
-        if (Keyboard.IsKeyDown(Key.LeftShift) || Keyboard.IsKeyDown(Key.RightShift) ||
-            Keyboard.IsKeyDown(Key.LeftCtrl) || Keyboard.IsKeyDown(Key.RightCtrl) ||
-            Keyboard.IsKeyDown(Key.LeftAlt) || Keyboard.IsKeyDown(Key.RightAlt))
+      if ((_modifierKeys & ModifierKeys.Shift) != ModifierKeys.Shift)
+        if (Keyboard.IsKeyDown(Key.LeftShift) || Keyboard.IsKeyDown(Key.RightShift))
+          return false;
+      if ((_modifierKeys & ModifierKeys.Control) != ModifierKeys.Control)
+        if (Keyboard.IsKeyDown(Key.LeftCtrl) || Keyboard.IsKeyDown(Key.RightCtrl))
+          return false;
+      if ((_modifierKeys & ModifierKeys.Alt) != ModifierKeys.Alt)
+        if (Keyboard.IsKeyDown(Key.LeftAlt) || Keyboard.IsKeyDown(Key.RightAlt))
           return false;
 
 
