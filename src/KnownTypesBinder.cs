@@ -5,8 +5,8 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
 
 /// <summary>
-/// Binds the type names that JSON carries only to types of the given assemblies, so a file or a
-/// remote peer cannot name any other type to be created.
+/// Binds the type names that JSON carries only to types of the given assemblies and of the assemblies
+/// built on them, so a file or a remote peer cannot name any other type to be created.
 /// </summary>
 internal class KnownTypesBinder : DefaultSerializationBinder
 {
@@ -25,5 +25,9 @@ internal class KnownTypesBinder : DefaultSerializationBinder
         return type;
     }
 
-    private bool IsKnown(Type type) => _assemblies.Contains(type.Assembly) && type.GetGenericArguments().All(IsKnown);
+    private bool IsKnown(Type type) =>
+        (_assemblies.Contains(type.Assembly) || type.Assembly.GetReferencedAssemblies().Any(IsKnown))
+        && type.GetGenericArguments().All(IsKnown);
+
+    private bool IsKnown(AssemblyName name) => _assemblies.Any(assembly => assembly.GetName().Name == name.Name);
 }

@@ -169,6 +169,13 @@ public class LayerTests
         TestHelpers.WaitFor(() => received.Count >= 2);
         Assert.Equal("124", Assert.IsType<JsonSerializationContainer>(Assert.Single(received.Skip(1))).Value);
 
+        // A type of an assembly built on the library, as a program's own, arrives as itself.
+        client.Send(new Passing { Bib = 7, Splits = new List<int> { 1, 2 } });
+        TestHelpers.WaitFor(() => received.Count == 3);
+        var passing = Assert.IsType<Passing>(received[2]);
+        Assert.Equal(7, passing.Bib);
+        Assert.Equal(new[] { 1, 2 }, passing.Splits);
+
         // A Bytes communication takes a line end as bytes too, and stays connected.
         var bytesClient = new Communication(CommunicationSettings.CreateTcpClient("127.0.0.1", server.Settings.TcpServer.LocalPort, Serialization.Bytes));
         var bytes = new List<byte>();
@@ -194,4 +201,10 @@ public class LayerTests
         Assert.Equal(Layer.UdpReceiver, converter.ConvertFromString("UDP Receiver"));
         Assert.Equal(Layer.Serial, converter.ConvertFromString("Serial"));
     }
+}
+
+public class Passing
+{
+    public int Bib { get; set; }
+    public List<int> Splits { get; set; }
 }
