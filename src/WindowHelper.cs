@@ -90,8 +90,4 @@ internal static class WindowHelper
         LanguageChanged += ApplyLanguage;
         window.Closed += (s, e) => LanguageChanged -= ApplyLanguage;
     }
-
-    public static void ua(Window window) => ActivateLanguageWatcher(window);
-
-    public static void tu(Window window) => ThemeManager.ApplyWindowTheme(window);
 }

@@ -19,8 +19,8 @@ namespace evdaro.Wpf.CommandBindings
         System.Collections.ObjectModel.ObservableCollection<EditKeyboardBindingItem> _Bindings;
         public EditKeyboardBindingsWindow()
         {
-            WindowHelper.ua(this);
-            WindowHelper.tu(this);
+            WindowHelper.ActivateLanguageWatcher(this);
+            ThemeManager.ApplyWindowTheme(this);
 
             // Owner is set here and again in Show, so both the constructor and Show leave the main
             // window as owner.
