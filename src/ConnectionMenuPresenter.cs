@@ -189,7 +189,7 @@ internal class ConnectionMenuPresenter : PresenterBase
             Content = panel
         };
 
-        WindowHelper2.ShowUserControl(
+        WindowHelper.ShowUserControl(
             scrollViewer,
             Localization.Communication,
             false);

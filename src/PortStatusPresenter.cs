@@ -220,7 +220,7 @@ internal class PortStatusPresenter
             Content = panel
         };
 
-        WindowHelper2.ShowUserControl(
+        WindowHelper.ShowUserControl(
             scrollViewer,
             Localization.Communication,
             false);

@@ -10,7 +10,7 @@ using evdaro.Wpf.Themes;
 /// <summary>
 /// Start-up, locale, theme and ownership helpers for the program and its windows.
 /// </summary>
-internal static class WindowHelper
+internal static partial class WindowHelper
 {
     /// <summary>
     /// Held for the life of the first instance.

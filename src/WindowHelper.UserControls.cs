@@ -1,6 +1,6 @@
 using System.Windows;
 
-internal static class WindowHelper2
+internal static partial class WindowHelper
 {
     /// <summary>
     /// Shows the content in a window of its own, owned by the main window.
