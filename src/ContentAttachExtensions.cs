@@ -6,8 +6,8 @@ internal static class ContentAttachExtensions
     /// <summary>
     /// The presenter is created for its constructor's work; no reference is kept.
     /// </summary>
-    public static void BindHqContentView(this DisplayBase module, ContentControl base_)
+    public static void BindDisplayContentView(this DisplayBase display, ContentControl control)
     {
-        new TimingPresenterBase(module, base_);
+        new TimingPresenterBase(display, control);
     }
 }

@@ -5,7 +5,7 @@ internal static class ViewAttachExtensions
     /// <summary>
     /// The presenter is created only for its constructor's work; no reference is kept here.
     /// </summary>
-    public static void BindFiView(this ConnectionManager manager, System.Windows.FrameworkElement control)
+    public static void BindConnectionManagerView(this ConnectionManager manager, System.Windows.FrameworkElement control)
     {
         new ConnectionMenuPresenter(manager, control);
     }
@@ -16,7 +16,7 @@ internal static class ViewAttachExtensions
         new TimingPresenterBase(communication, control);
     }
 
-    public static void BindHjView(this MainBackupHandler handler, System.Windows.FrameworkElement control)
+    public static void BindMainBackupView(this MainBackupHandler handler, System.Windows.FrameworkElement control)
     {
         new BackupPresenter(handler, control);
     }
