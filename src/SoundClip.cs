@@ -35,12 +35,12 @@ internal class SoundClip
         player?.PlaySync();
     }
 
-    public void Play2()
+    public void Play()
     {
         player?.Play();
     }
 
-    public void Stop2()
+    public void Stop()
     {
         player?.Stop();
     }
