@@ -93,7 +93,7 @@ internal abstract class LineDelimitedConnection : CommunicationBase
         }
         catch (Exception)
         {
-            if (!isOpen)
+            if (!disconnectRequested)
             {
                 Reconnect();
             }
@@ -116,7 +116,7 @@ internal abstract class LineDelimitedConnection : CommunicationBase
 
         if (bytesReceived == 0)
         {
-            if (!isOpen)
+            if (!disconnectRequested)
             {
                 Reconnect();
             }

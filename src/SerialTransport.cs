@@ -18,7 +18,7 @@ class SerialTransport : LineDelimitedConnection
 	public override void Connect()
 	{
 		// Clears the flag Disconnect sets, so a failure during this attempt schedules a retry.
-		isOpen = false;
+		disconnectRequested = false;
 
 		ChangeConnectionState(ConnectionState.Connecting);
 
@@ -53,7 +53,7 @@ class SerialTransport : LineDelimitedConnection
 		}
 		catch (Exception)
 		{
-			if (isOpen is false)
+			if (disconnectRequested is false)
 			{
 				// Retried on a worker thread so the caller is not blocked by the one second wait.
 				Task.Run(WaitBeforeReconnect);
@@ -64,7 +64,7 @@ class SerialTransport : LineDelimitedConnection
 	public override void Disconnect()
 	{
 		// Marks the close as deliberate so no pending failure schedules a reconnect.
-		isOpen = true;
+		disconnectRequested = true;
 
 		try
 		{

@@ -28,7 +28,7 @@ internal class TcpClientLayer : LineDelimitedConnection
     {
         // Cleared before connecting so that a failed EndConnect retries. Disconnect sets it again
         // to stop the retries.
-        isOpen = false;
+        disconnectRequested = false;
 
         ChangeConnectionState(ConnectionState.Connecting);
 
@@ -56,13 +56,13 @@ internal class TcpClientLayer : LineDelimitedConnection
         try
         {
             // Ends without connecting when Disconnect has already cleared the client or set
-            // isOpen.
+            // disconnectRequested.
             if (_tcpClient == null)
             {
                 return;
             }
 
-            if (isOpen)
+            if (disconnectRequested)
             {
                 return;
             }
@@ -74,11 +74,11 @@ internal class TcpClientLayer : LineDelimitedConnection
         catch (Exception)
         {
             // A failed connect retries after one second on the callback thread, and keeps doing so
-            // until Disconnect sets isOpen, also while it waits.
-            if (!isOpen)
+            // until Disconnect sets disconnectRequested, also while it waits.
+            if (!disconnectRequested)
             { 
                 Thread.Sleep(1000);
-                if (!isOpen) Reconnect();
+                if (!disconnectRequested) Reconnect();
             }
             return;
         }
@@ -90,7 +90,7 @@ internal class TcpClientLayer : LineDelimitedConnection
     public override void Disconnect()
     {
         // Set first so that a pending EndConnect callback does not schedule a retry.
-        isOpen = true;
+        disconnectRequested = true;
         // Cleanup errors are ignored. The finally block always clears the client and the stream
         // before Disconnected is reported.
         try

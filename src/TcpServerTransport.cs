@@ -100,9 +100,9 @@ class TcpServerTransport : CommunicationBase
         }
         catch (Exception)
         {
-            // isOpen false means the failure did not come from Disconnect, so the server restarts
-            // after a one second pause.
-            if (isOpen is false)
+            // disconnectRequested false means the failure did not come from Disconnect, so the
+            // server restarts after a one second pause.
+            if (disconnectRequested is false)
             {
                 Thread.Sleep(1000);
                 Reconnect();
@@ -162,7 +162,7 @@ class TcpServerTransport : CommunicationBase
     {
         // Set before stopping the listener so the failing accept callback does not trigger a
         // reconnect.
-        isOpen = true;
+        disconnectRequested = true;
 
         try
         {

@@ -30,7 +30,7 @@ internal class UdpBroadcastConnection : LineDelimitedConnection
     /// </summary>
     public override void Connect()
     {
-        isOpen = false;
+        disconnectRequested = false;
         ChangeConnectionState(ConnectionState.Connecting);
 
         var settings = _parentConnection.Settings.UdpReceiver;
@@ -71,7 +71,7 @@ internal class UdpBroadcastConnection : LineDelimitedConnection
         {
             // After Disconnect the socket is closed and receiving ends; any other failure only
             // loses this datagram.
-            if (!isOpen)
+            if (!disconnectRequested)
             {
                 StartReceiving();
             }
@@ -98,7 +98,7 @@ internal class UdpBroadcastConnection : LineDelimitedConnection
 
     public override void Disconnect()
     {
-        isOpen = true;
+        disconnectRequested = true;
         _socket.Close();
         ChangeConnectionState(ConnectionState.Disconnected);
     }

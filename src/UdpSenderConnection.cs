@@ -19,7 +19,7 @@ internal class UdpSenderConnection : LineDelimitedConnection
 
     public override void Connect()
     {
-        isOpen = false;
+        disconnectRequested = false;
         ChangeConnectionState(ConnectionState.Connecting);
 
         _socket?.Dispose();
@@ -38,7 +38,7 @@ internal class UdpSenderConnection : LineDelimitedConnection
 
     public override void Disconnect()
     {
-        isOpen = true;
+        disconnectRequested = true;
 
         try
         {

@@ -12,7 +12,7 @@ using evdaro.Communication.Udp;
 /// </summary>
 public abstract class CommunicationBase : evdaro.Wpf.NotifyPropertyChanged, IDisposable, CommunicationHost
 {
-    protected bool isOpen;
+    protected bool disconnectRequested;
     protected bool autoConnect;
     private ConnectionState connectionState;
     internal bool disposed;
