@@ -9,7 +9,7 @@ using Newtonsoft.Json.Converters;
 internal abstract class LineDelimitedConnection : CommunicationBase
 {
     private readonly CommunicationBase _parentConnection;
-    private readonly CommunicationSettings closure;
+    private readonly CommunicationSettings _settings;
 
     // current encoding
     internal System.Text.Encoding TextEncoding;
@@ -23,16 +23,16 @@ internal abstract class LineDelimitedConnection : CommunicationBase
 
     public LineDelimitedConnection(
         CommunicationBase parentConnection,
-        CommunicationSettings closure,
+        CommunicationSettings settings,
         bool startAutomatic
     )
         : base(startAutomatic)
     {
         _parentConnection = parentConnection;
-        this.closure = closure;
-        TextEncoding = ResolveEncoding(closure.Encoding);
-        LineBeginText = TextEncoding.GetString(closure.LineBegin);
-        LineEndText = TextEncoding.GetString(closure.LineEnd);
+        _settings = settings;
+        TextEncoding = ResolveEncoding(settings.Encoding);
+        LineBeginText = TextEncoding.GetString(settings.LineBegin);
+        LineEndText = TextEncoding.GetString(settings.LineEnd);
         _jsonSerializerSettings = new JsonSerializerSettings
         {
             Formatting = Formatting.None,
@@ -138,7 +138,7 @@ internal abstract class LineDelimitedConnection : CommunicationBase
         _stashArray = _stashArray.Concat(buffer).ToArray();
 
         // find all occurrences of line end in the stash
-        var posArray = _stashArray.IndexOfAll(closure.LineEnd);
+        var posArray = _stashArray.IndexOfAll(_settings.LineEnd);
 
         var pos = -1;
         foreach (var t in posArray)
@@ -146,7 +146,7 @@ internal abstract class LineDelimitedConnection : CommunicationBase
             var posStart = 0;
             if (pos >= 0)
             {
-                posStart = pos + closure.LineEnd.Length;
+                posStart = pos + _settings.LineEnd.Length;
             }
 
             var posEnd = t;
@@ -154,22 +154,22 @@ internal abstract class LineDelimitedConnection : CommunicationBase
 
             if (_stashArray.Length != 0)
             {
-                var json = _stashArray[posStart..posEnd];
+                var line = _stashArray[posStart..posEnd];
 
-                HandleLine(json);
+                HandleLine(line);
             }
         }
 
         // keep all data after the last pos found
         if (pos >= 0)
         {
-            _stashArray = _stashArray[(pos + closure.LineEnd.Length)..];
+            _stashArray = _stashArray[(pos + _settings.LineEnd.Length)..];
         }
     }
 
     private void HandleLine(byte[] data)
     {
-        switch (closure.Serialization)
+        switch (_settings.Serialization)
         {
             case Serialization.Lines:
                 var line = TextEncoding.GetString(data);
@@ -179,9 +179,9 @@ internal abstract class LineDelimitedConnection : CommunicationBase
             case Serialization.Json:
                 object obj = null;
                 // Serialize writes the line begin before the JSON.
-                if (data.AsSpan().StartsWith(closure.LineBegin))
+                if (data.AsSpan().StartsWith(_settings.LineBegin))
                 {
-                    data = data[closure.LineBegin.Length..];
+                    data = data[_settings.LineBegin.Length..];
                 }
 
                 try
@@ -194,9 +194,7 @@ internal abstract class LineDelimitedConnection : CommunicationBase
                     return;
                 }
 
-                var arg = new ObjectReceivedEventArgs(obj);
-
-                OnObjectReceived(arg);
+                OnObjectReceived(new ObjectReceivedEventArgs(obj));
                 return;
             case Serialization.Bytes:
                 // Already raised as BytesReceived in HandleData.
@@ -213,7 +211,7 @@ internal abstract class LineDelimitedConnection : CommunicationBase
 
     internal byte[] Serialize(object obj)
     {
-        switch (closure.Serialization)
+        switch (_settings.Serialization)
         {
             case Serialization.Bytes:
             case Serialization.Lines:
@@ -222,9 +220,9 @@ internal abstract class LineDelimitedConnection : CommunicationBase
 
                 var ms = new MemoryStream();
 
-                if (closure.LineBegin.Length > 0)
+                if (_settings.LineBegin.Length > 0)
                 {
-                    ms.Write(closure.LineBegin, 0, closure.LineBegin.Length);
+                    ms.Write(_settings.LineBegin, 0, _settings.LineBegin.Length);
                 }
 
                 var json = JsonConvert.SerializeObject(obj, typeof(object), _jsonSerializerSettings);
@@ -232,9 +230,9 @@ internal abstract class LineDelimitedConnection : CommunicationBase
                 var jsonBytes = System.Text.Encoding.UTF8.GetBytes(json);
                 ms.Write(jsonBytes, 0, jsonBytes.Length);
 
-                if (closure.LineEnd.Length > 0)
+                if (_settings.LineEnd.Length > 0)
                 {
-                    ms.Write(closure.LineEnd, 0, closure.LineEnd.Length);
+                    ms.Write(_settings.LineEnd, 0, _settings.LineEnd.Length);
                 }
 
                 return ms.ToArray();
@@ -252,7 +250,7 @@ internal abstract class LineDelimitedConnection : CommunicationBase
             return;
         }
 
-        switch (closure.Serialization)
+        switch (_settings.Serialization)
         {
             case Serialization.Bytes:
             case Serialization.Lines:
