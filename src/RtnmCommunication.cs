@@ -21,7 +21,7 @@ internal class RtnmCommunication : evdaro.Communication.Communication
     /// <summary>
     /// Maximum payload bytes per chunk.
     /// </summary>
-    private const int sectionId = 104;
+    private const int chunkSize = 104;
 
     private string[] lines;
 
@@ -88,9 +88,9 @@ internal class RtnmCommunication : evdaro.Communication.Communication
 
         // For example, 250 bytes go out as chunks at offsets 0, 104 and 208, carrying 104, 104 and
         // 42 bytes.
-        for (; nBytes < bytes.Length; nBytes += sectionId)
+        for (; nBytes < bytes.Length; nBytes += chunkSize)
         {
-            var c = Math.Min(bytes.Length - nBytes, sectionId);
+            var c = Math.Min(bytes.Length - nBytes, chunkSize);
 
             // On little-endian machines offset[0] is the low byte, so offset 208 is sent as 0x00
             // 0xD0; offsets above 65535 lose their upper bytes.
