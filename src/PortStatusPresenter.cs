@@ -39,17 +39,14 @@ internal class PortStatusPresenter
         // A missing resource, or one that is not a Brush, falls back to a fixed colour: light
         // green, orange or red.
         connectedBrush =
-            element.TryFindResource("Portconnected" +
-                                    "             ") as Brush ??
+            element.TryFindResource("Portconnected             ") as Brush ??
             new SolidColorBrush(
                 Colors.LightGreen);
         connectingBrush =
-            element.TryFindResource("Portconnecting" +
-                                    "             ") as Brush ??
+            element.TryFindResource("Portconnecting             ") as Brush ??
             new SolidColorBrush(Colors.Orange);
         disconnectedBrush =
-            element.TryFindResource("Portdisconnected" +
-                                    "             ") as Brush ??
+            element.TryFindResource("Portdisconnected             ") as Brush ??
             new SolidColorBrush(Colors.Red);
     }
 

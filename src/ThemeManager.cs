@@ -10,8 +10,8 @@ using evdaro.Wpf.Themes;
 internal static class ThemeManager
 {
     private static evdaro.Wpf.Themes.ThemeSettings? theme;
-    private static bool darkTheme;
-    private static Syncfusion.SfSkinManager.Theme? dragablzTheme;
+    private static bool hasStyle;
+    private static Syncfusion.SfSkinManager.Theme? windowTheme;
     private static ResourceDictionary? themeResourceDictionary;
 
     public static evdaro.Wpf.Themes.ThemeSettings? CurrentSettings
@@ -25,8 +25,8 @@ internal static class ThemeManager
     /// </summary>
     public static bool HasStyle
     {
-        get => darkTheme;
-        set => darkTheme = value;
+        get => hasStyle;
+        set => hasStyle = value;
     }
 
     public static void ApplyTheme(
@@ -54,13 +54,7 @@ internal static class ThemeManager
                     new ResourceDictionary
                     {
                         Source =
-                            new Uri("pack" +
-                                    "://" +
-                                    "application:,,," +
-                                    "/evdaro.Wpf.Easy.Integration" +
-                                    ";component" +
-                                    "/Css" +
-                                    "/Colors.Light.xaml")
+                            new Uri("pack://application:,,,/evdaro.Wpf.Easy.Integration;component/Css/Colors.Light.xaml")
                     };
                 break;
             }
@@ -74,11 +68,7 @@ internal static class ThemeManager
                     new ResourceDictionary
                     {
                         Source =
-                            new Uri("pack" +
-                                    "://" +
-                                    "application" +
-                                    ":,,,/Syncfusion.Shared.WPF;component/Themes/Office2019Colorful/Colors" +
-                                    ".xaml")
+                            new Uri("pack://application:,,,/Syncfusion.Shared.WPF;component/Themes/Office2019Colorful/Colors.xaml")
                     };
                 break;
             }
@@ -91,12 +81,7 @@ internal static class ThemeManager
                     new ResourceDictionary
                     {
                         Source =
-                            new Uri("pack" +
-                                    "://appl" +
-                                    "ication" +
-                                    ":,,,/Syncfusion.Shared.WPF;comp" +
-                                    "onent/Themes/Office2019" +
-                                    "Colorful/Colors.xaml")
+                            new Uri("pack://application:,,,/Syncfusion.Shared.WPF;component/Themes/Office2019Colorful/Colors.xaml")
                     };
                 break;
             }
@@ -125,7 +110,7 @@ internal static class ThemeManager
 
         Syncfusion.SfSkinManager.IThemeSetting? themeSetting = null;
         string? themeName = null;
-        // None has no case here, so themeName stays null, nothing is registered and dragablzTheme
+        // None has no case here, so themeName stays null, nothing is registered and windowTheme
         // keeps the value from the previous call.
         switch (theme.Style)
         {
@@ -175,8 +160,7 @@ internal static class ThemeManager
             case ThemeStyles.HighContrastWhite:
             {
                 themeName =
-                    "Office2019HighC" +
-                    "ontrastWhite";
+                    "Office2019HighContrastWhite";
                 themeSetting = new Syncfusion.Themes.Office2019HighContrastWhite.
                     WPF.Office2019HighContrastWhiteThemeSettings
                 {
@@ -219,7 +203,7 @@ internal static class ThemeManager
         if (themeName != null)
         {
             // Compact scroll bars apply to every window this theme is set on.
-            dragablzTheme =
+            windowTheme =
                 new Syncfusion.SfSkinManager.Theme
                 {
                     ThemeName = themeName,
@@ -234,7 +218,7 @@ internal static class ThemeManager
         Window window,
         evdaro.Wpf.Themes.ThemeSettings theme)
     {
-        // Must run first, because ApplyWindowTheme reads CurrentSettings and dragablzTheme, which
+        // Must run first, because ApplyWindowTheme reads CurrentSettings and windowTheme, which
         // are set here.
         ApplyTheme(application, theme);
         ApplyWindowTheme(window);
@@ -251,6 +235,6 @@ internal static class ThemeManager
 
         Syncfusion.SfSkinManager.SfSkinManager.SetTheme(
             window,
-            dragablzTheme);
+            windowTheme);
     }
 }
