@@ -10,7 +10,7 @@ using System.Windows.Controls;
 abstract class DockLayoutManager
 {
     readonly Syncfusion.Windows.Tools.Controls.DockingManager _dockingManager;
-    string _layotFilePath;
+    string _layoutFilePath;
 
     public abstract void InitializeLayout();
 
@@ -33,7 +33,7 @@ abstract class DockLayoutManager
     public void AddPanel(Type type, params object[] o)
     {
         ClearPanels();
-        _layotFilePath = null;
+        _layoutFilePath = null;
         WindowHelper.Prepare(this);
 
         var result = Activator.CreateInstance(type, o) as UserControl;
@@ -55,7 +55,7 @@ abstract class DockLayoutManager
         if (name is null)
             name = panel.GetType().FullName.Replace(".","_");
         control.Name = name;
-        var index = _dockingManager.Children.Add(control);
+        _dockingManager.Children.Add(control);
         SetPanelHeader(control, header ?? panel.Title);
         SetPanelCanClose(control, false);
 
@@ -90,7 +90,7 @@ abstract class DockLayoutManager
     {
         ClearPanels();
 
-        _layotFilePath = layoutpath;
+        _layoutFilePath = layoutpath;
 
         for (int j = 0; j < additionaltypes.Length; j++)
         {
@@ -119,7 +119,7 @@ abstract class DockLayoutManager
     public void SwitchLayout(string layoutPath)
     {
         SaveLayout();
-        _layotFilePath = layoutPath;
+        _layoutFilePath = layoutPath;
         LoadLayout();
     }
 
@@ -129,8 +129,8 @@ abstract class DockLayoutManager
         {
             // A missing or unreadable layout file keeps the default arrangement; load errors break
             // only under a debugger.
-            if (File.Exists(_layotFilePath) is true)
-                _dockingManager.LoadDockState(_layotFilePath);
+            if (File.Exists(_layoutFilePath) is true)
+                _dockingManager.LoadDockState(_layoutFilePath);
         }
         catch(Exception)
         {
@@ -141,8 +141,8 @@ abstract class DockLayoutManager
 
     void SaveLayout()
     {
-        if (_layotFilePath is not null)
-            _dockingManager.SaveDockState(_layotFilePath);
+        if (_layoutFilePath is not null)
+            _dockingManager.SaveDockState(_layoutFilePath);
     }
 
 
