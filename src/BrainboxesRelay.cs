@@ -30,10 +30,10 @@ class BrainboxesRelay : evdaro.Communication.Communication
     }
 
     /// <summary>
-    /// Blocks the calling thread for duration plus any nedExtension. Example: value true with 500
+    /// Blocks the calling thread for duration plus any extraWait. Example: value true with 500
     /// ms sends RLY1, waits 500 ms, then sends RLY0.
     /// </summary>
-    public void SetRelayPulse(int coil, bool value, TimeSpan duration, TimeSpan? nedExtension = null)
+    public void SetRelayPulse(int coil, bool value, TimeSpan duration, TimeSpan? extraWait = null)
     {
         try
         {
@@ -45,8 +45,8 @@ class BrainboxesRelay : evdaro.Communication.Communication
 
             // The wait comes after the relay is switched back, so the call returns only once it
             // ends.
-            if (nedExtension != null)
-                Thread.Sleep(nedExtension.Value);
+            if (extraWait != null)
+                Thread.Sleep(extraWait.Value);
         }
         catch (System.Exception ex)
         {
