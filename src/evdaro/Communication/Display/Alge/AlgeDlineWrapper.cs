@@ -50,36 +50,36 @@ class AlgeDlineDisplay : DisplayBase, ITimeFormatter, IMessageDisplay
     }
 
     /// <summary>
-    /// s2 keeps its last three digits and s1 its last two, and a zero becomes blanks. Example:
-    /// s1=5, s2=12, no time gives " 12    0:00 5".
+    /// The number keeps its last three digits and the position its last two, and a zero becomes
+    /// blanks. Example: position=5, number=12, no time gives " 12    0:00 5".
     /// </summary>
-    public override string Format(int s1, int s2, Time r, Precision p)
+    public override string Format(int position, int number, Time time, Precision precision)
     {
-        string tps = "";
+        string text = "";
 
-        if (r != null)
+        if (time != null)
         {
-            tps += r.ToAlgeDisplayString(p);
+            text += time.ToAlgeDisplayString(precision);
         }
         else
         {
             // Placeholder used when no time is given, so the field keeps its width.
-            tps += "   0:00";
+            text += "   0:00";
         }
 
-        string tss = "";
-        s2 %= 1000;
-        if (s2 != 0) tss = s2.ToString();
-        tss = tss.PadLeft(3);
+        string numberText = "";
+        number %= 1000;
+        if (number != 0) numberText = number.ToString();
+        numberText = numberText.PadLeft(3);
 
-        string sss = "";
-        s1 %= 100;
-        if (s1 != 0) sss = s1.ToString();
-        sss = sss.PadLeft(2);
+        string positionText = "";
+        position %= 100;
+        if (position != 0) positionText = position.ToString();
+        positionText = positionText.PadLeft(2);
 
-        tps = tss + ' ' + tps + sss;
+        text = numberText + ' ' + text + positionText;
 
-        return tps;
+        return text;
     }
 }
 

@@ -51,34 +51,34 @@ class AlgeGazDisplay : DisplayBase, ITimeFormatter, IMessageDisplay
 
     /// <summary>
     /// The layout is the same as the space-separated formatter, but with '^' between fields and a
-    /// three-digit placeholder. Example: s1=0, s2=0, no time gives "   ^   0:000  ".
+    /// three-digit placeholder. Example: position=0, number=0, no time gives "   ^   0:000  ".
     /// </summary>
-    public override string Format(int s1, int s2, Time r, Precision p)
+    public override string Format(int position, int number, Time time, Precision precision)
     {
-        string tps = "";
+        string text = "";
 
-        if (r != null)
+        if (time != null)
         {
-            tps += r.ToAlgeDisplayString(p);
+            text += time.ToAlgeDisplayString(precision);
         }
         else
         {
-            tps += "   0:000";
+            text += "   0:000";
         }
 
-        string tss = "";
-        s2 %= 1000;
-        if (s2 != 0) tss = s2.ToString();
-        tss = tss.PadLeft(3);
+        string numberText = "";
+        number %= 1000;
+        if (number != 0) numberText = number.ToString();
+        numberText = numberText.PadLeft(3);
 
-        string sss = "";
-        s1 %= 100;
-        if (s1 != 0) sss = s1.ToString();
-        sss = sss.PadLeft(2);
+        string positionText = "";
+        position %= 100;
+        if (position != 0) positionText = position.ToString();
+        positionText = positionText.PadLeft(2);
 
-        tps = tss + '^' + tps + sss;
+        text = numberText + '^' + text + positionText;
 
-        return tps;
+        return text;
     }
 }
 
