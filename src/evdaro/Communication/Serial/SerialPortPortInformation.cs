@@ -69,27 +69,27 @@ namespace evdaro.Communication.Serial
             {
                 // Any exception here ends the WMI scan. Ports already added are kept, and the
                 // fallback below still runs.
-                using (ManagementClass i = new ManagementClass("Win32_PnPEntity"))
+                using (ManagementClass pnpEntities = new ManagementClass("Win32_PnPEntity"))
                 {
-                    foreach (ManagementObject devices in i.GetInstances())
+                    foreach (ManagementObject device in pnpEntities.GetInstances())
                     {
-                        object guid = devices.GetPropertyValue("ClassGuid");
+                        object guid = device.GetPropertyValue("ClassGuid");
                         // Keeps only devices of this setup class. The comparison ignores case.
                         if (guid != null && guid.ToString().ToUpper() == "{4d36e978-e325-11ce-bfc1-08002be10318}".ToUpper())
                         {
-                            String deviceIdein = devices.GetPropertyValue("Caption").ToString();
-                            String manufacturer = devices.GetPropertyValue("Manufacturer")?.ToString();
-                            String deviceId = devices.GetPropertyValue("PnpDeviceId").ToString();
+                            String caption = device.GetPropertyValue("Caption").ToString();
+                            String manufacturer = device.GetPropertyValue("Manufacturer")?.ToString();
+                            String deviceId = device.GetPropertyValue("PnpDeviceId").ToString();
                             // The port name comes from the device's registry parameters, and an
                             // empty string is used when the value is missing.
-                            string portnummer = Microsoft.Win32.Registry.GetValue($@"HKEY_LOCAL_MACHINE\SYSTEM\CurrentControlSet\Enum\{deviceId}\Device Parameters", "PortName", "").ToString();
+                            string portName = Microsoft.Win32.Registry.GetValue($@"HKEY_LOCAL_MACHINE\SYSTEM\CurrentControlSet\Enum\{deviceId}\Device Parameters", "PortName", "").ToString();
                             // Removes the port suffix from the caption, so "USB Serial Port
                             // (COM3)" becomes "USB Serial Port " (trailing space kept). A caption
                             // that starts with "(COM" is kept whole.
-                            int I = deviceIdein.IndexOf("(COM");
-                            if (I > 0)
-                                deviceIdein = deviceIdein.Substring(0, I);
-                            SerialPortPortInformation portInformation = new SerialPortPortInformation { Port = portnummer, Description = deviceIdein, Manufacturer = manufacturer };
+                            int suffixIndex = caption.IndexOf("(COM");
+                            if (suffixIndex > 0)
+                                caption = caption.Substring(0, suffixIndex);
+                            SerialPortPortInformation portInformation = new SerialPortPortInformation { Port = portName, Description = caption, Manufacturer = manufacturer };
                             portInformations.Add(portInformation);
                         }
                     }
