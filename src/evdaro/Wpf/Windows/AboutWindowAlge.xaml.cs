@@ -6,32 +6,32 @@ namespace evdaro.Wpf.Windows
     using System.Windows;
     using System.Windows.Controls;
 
-    internal partial class AboutWindow : System.Windows.Window
+    internal partial class AboutWindowAlge : System.Windows.Window
     {
-        private string Name;
+        private string customName;
 
         /// <summary>
-        /// The main window is the default owner; ShowAbout replaces it with the given owner.
+        /// Differs from AboutWindow only in its version text.
         /// </summary>
-        public AboutWindow(string customName)
+        public AboutWindowAlge(string customName)
         {
             WindowHelper.ActivateLanguageWatcher(this);
             this.Owner = System.Windows.Application.Current.MainWindow;
             // Must be set before InitializeComponent, which raises Initialized and reads it.
-            Name = customName;
+            this.customName = customName;
             InitializeComponent();
 
         }
 
         private void Window_Initialized(object sender, EventArgs e)
         {
-            System.Reflection.AssemblyName Appname = System.Reflection.Assembly.GetEntryAssembly().GetName();
+            System.Reflection.AssemblyName appName = System.Reflection.Assembly.GetEntryAssembly().GetName();
 
             // fill in informations
-            string version = Appname.Version.Major.ToString() + "." + Appname.Version.Minor.ToString() + "." + Appname.Version.Build.ToString();
-            this.VersionTextBlock.Text = "v" + version;
+            string version = appName.Version.Major.ToString() + "." + appName.Version.Minor.ToString() + "." + appName.Version.Build.ToString() + "." + appName.Version.Revision.ToString();
+            this.VersionTextBlock.Text = "v." + version;
             // With no custom name, the entry assembly's name is shown.
-            NameTextBlock.Text = Name ?? Appname.Name;
+            NameTextBlock.Text = customName ?? appName.Name;
         }
 
         /// <summary>
@@ -39,7 +39,9 @@ namespace evdaro.Wpf.Windows
         /// </summary>
         public static void ShowAbout(string name, Window owner)
         {
-            new AboutWindow(name) { Owner = owner, WindowStartupLocation = System.Windows.WindowStartupLocation.CenterOwner }.ShowDialog();
+            // The given owner replaces the main window set in the constructor, and the dialog
+            // opens centered on it.
+            new AboutWindowAlge(name) { Owner = owner, WindowStartupLocation = System.Windows.WindowStartupLocation.CenterOwner }.ShowDialog();
         }
 
         private void AboutWindow_PreviewKeyDown(object sender, System.Windows.Input.KeyEventArgs e)

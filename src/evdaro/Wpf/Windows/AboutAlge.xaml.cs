@@ -1,7 +1,0 @@
-namespace evdaro.Wpf.Windows
-{
-    using evdaro.Extensions;
-
-    using System.Windows;
-    using System.Windows.Controls;
-}
