@@ -169,7 +169,7 @@ namespace evdaro.Wpf.CommandBindings
   [Serializable]
   public class KeyboardBinding
   {
-    [NonSerialized] private KeyboardBindings _megaBindings;
+    [NonSerialized] private KeyboardBindings _commandBindings;
 
     #region Constructors
 
@@ -179,20 +179,20 @@ namespace evdaro.Wpf.CommandBindings
 
     public KeyboardBinding(KeyboardBindings commandBindings, string command)
     {
-      _megaBindings = commandBindings;
+      _commandBindings = commandBindings;
       Command = command;
     }
 
     public KeyboardBinding(KeyboardBindings commandBindings, string command, string keys)
     {
-      _megaBindings = commandBindings;
+      _commandBindings = commandBindings;
       Command = command;
       Keys = keys;
     }
 
     public KeyboardBinding(KeyboardBindings commandBindings, string command, Key key, bool? isDown = null)
     {
-      _megaBindings = commandBindings;
+      _commandBindings = commandBindings;
       Command = command;
       IsDown = isDown;
 
@@ -201,7 +201,7 @@ namespace evdaro.Wpf.CommandBindings
 
     public KeyboardBinding(KeyboardBindings commandBindings, string command, ModifierKeys modifierKeys, Key key)
     {
-      _megaBindings = commandBindings;
+      _commandBindings = commandBindings;
       Command = command;
       SetKeys(modifierKeys, key);
     }
