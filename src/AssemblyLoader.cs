@@ -16,19 +16,19 @@ static class AssemblyLoader
     }
 
     /// <summary>
-    /// Handles only names containing "BroadFlyDevices", choosing the DLL by process bitness. For
+    /// Handles only names containing "AlgeTimyUsb", choosing the DLL by process bitness. For
     /// anything else, or on failure, it returns null and the runtime goes on resolving.
     /// </summary>
     public static Assembly LoadAssembly(object sender, ResolveEventArgs args)
     {
-        if (args.Name.Contains("BroadFlyDevices"))
+        if (args.Name.Contains("AlgeTimyUsb"))
         {
             // In a 64-bit process this gives Assemblies\x64\AlgeTimyUsb.dll under the application
             // base directory.
-            var broadFlyAssemblyPath = @"Assemblies\" + (Environment.Is64BitProcess ? "x64" : "x86") + @"\AlgeTimyUsb.dll";
+            var timyUsbAssemblyPath = @"Assemblies\" + (Environment.Is64BitProcess ? "x64" : "x86") + @"\AlgeTimyUsb.dll";
             string assemblyPath;
 
-            if (File.Exists(assemblyPath = Path.Combine(AppContext.BaseDirectory, broadFlyAssemblyPath)))
+            if (File.Exists(assemblyPath = Path.Combine(AppContext.BaseDirectory, timyUsbAssemblyPath)))
             {
                 try
                 {
