@@ -58,13 +58,13 @@ internal class AlgeTimyPcTimerTiming : evdaro.Communication.Timing.Timing
         {
             // Each flag character is read as its offset from '@'. For example 'C' gives 3, which
             // sets channels 0 and 1.
-            var ps = line[23] - '@';
-            var pp = line[24] - '@';
+            var firstFlags = line[23] - '@';
+            var secondFlags = line[24] - '@';
 
             for (var bit = 0; bit <= 5; ++bit)
             {
                 var mask = (int)Math.Pow(2, bit);
-                _channelState[bit] = (ps & mask) == mask;
+                _channelState[bit] = (firstFlags & mask) == mask;
             }
 
             for (var bit = 6; bit <= 9; ++bit)
@@ -72,7 +72,7 @@ internal class AlgeTimyPcTimerTiming : evdaro.Communication.Timing.Timing
                 // Bits 0 to 3 of the second character map to channels 6 to 9, so 'B' (2) sets
                 // channel 7.
                 int mask = (int)Math.Pow(2, bit - 6);
-                _channelState[bit] = (pp & mask) == mask;
+                _channelState[bit] = (secondFlags & mask) == mask;
             }
 
             timing.OnChannelStatesReceived(new TimeFlagsEventArgs(
@@ -84,7 +84,7 @@ internal class AlgeTimyPcTimerTiming : evdaro.Communication.Timing.Timing
             // Upper-case "A" reports a start stage, lower-case "a" a finish.
             if (line[..1] is "A" or "a")
             {
-                timing.OnStageReceived(new StageEventArgs(id.ToString(), line[..1] == "A" ? StageTypes.Start : StageTypes.Finish));
+                timing.OnStageReceived(new StageEventArgs(id, line[..1] == "A" ? StageTypes.Start : StageTypes.Finish));
                 return true;
             }
 

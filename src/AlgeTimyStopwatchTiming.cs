@@ -51,9 +51,9 @@ internal class AlgeTimyStopwatchTiming : evdaro.Communication.Timing.Timing
         var id = line.Substring(1, 4).Trim();
 
         // In this format "A" is a finish and "a" a start, the reverse of the PC timer parser.
-        var split = line.StartsWith("A");
+        var isFinish = line.StartsWith("A");
 
-        if (split)
+        if (isFinish)
         {
             timing.OnStageReceived(new StageEventArgs(id, StageTypes.Finish));
             return true;

@@ -8,7 +8,7 @@ class RaceresultRawDataExporter : Timing
 {
     readonly RaceresultRawDataExporterTimingSettings _settings;
     private DateTime _lastDecoderReceived = new DateTime();
-    private CultureInfo _postformat = CultureInfo.InvariantCulture;
+    private CultureInfo _culture = CultureInfo.InvariantCulture;
 
     public RaceresultRawDataExporterTimingSettings Settings
     {
@@ -49,7 +49,7 @@ class RaceresultRawDataExporter : Timing
         {
             string bib = p[position++];
             string miscdata = p[position++];
-            Time passingTime = Time.FromSeconds(decimal.Parse(p[position++].Replace(":","."), _postformat));
+            Time passingTime = Time.FromSeconds(decimal.Parse(p[position++].Replace(":","."), _culture));
             string passingData = p[position++];
             string chiptype = p[position++];
 

@@ -112,31 +112,31 @@ class TagHeuerTHCOM08Timing : Timing
     public static string FormatPassing(int regnr, string type, Time t, ChannelTypes channelType)
     {
        
-        string type1;
+        string marker;
         switch (channelType)
         {
             case ChannelTypes.Regular:
-                type1 = "- ";
+                marker = "- ";
                 break;
             case ChannelTypes.Duplicated:
-                type1 = "= ";
+                marker = "= ";
                 break;
             case ChannelTypes.Deleted:
-                type1 = "C ";
+                marker = "C ";
                 break;
             case ChannelTypes.Blocked:
-                    type1 = "= ";
+                    marker = "= ";
                 break;
 
             default:
-                type1 = "- ";
+                marker = "- ";
                 break;
         }
 
         int order = 0;
         int count = 0;
                                   
-        return "T" + type1 + "  " + MessageFormatter.Pad(regnr.ToString(), 4, TextAlignment.Right, ' ') + "  " + MessageFormatter.Pad(order.ToString(), 4, TextAlignment.Right, ' ') + "  " + MessageFormatter.Pad(type, 2, TextAlignment.Right, ' ') + "  " + t.ToAlgeString(Precision.Tenthousandths) + " CH R" + MessageFormatter.Pad(count.ToString(), 5, TextAlignment.Right, ' ');
+        return "T" + marker + "  " + MessageFormatter.Pad(regnr.ToString(), 4, TextAlignment.Right, ' ') + "  " + MessageFormatter.Pad(order.ToString(), 4, TextAlignment.Right, ' ') + "  " + MessageFormatter.Pad(type, 2, TextAlignment.Right, ' ') + "  " + t.ToAlgeString(Precision.Tenthousandths) + " CH R" + MessageFormatter.Pad(count.ToString(), 5, TextAlignment.Right, ' ');
        
     }
 }
