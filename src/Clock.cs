@@ -21,25 +21,24 @@ internal static class Clock
     public static Time Elapsed { get 
             => Time.FromDateTime(DateTime.Now) - Start; }
 
-    public static Time ElapsedSince(Time _EpochTime)
+    public static Time ElapsedSince(Time epochTime)
     {
-        return Elapsed - _EpochTime;
+        return Elapsed - epochTime;
     }
 
-    public static void SetStart(Time _EpochTime)
+    public static void SetStart(Time epochTime)
     {
-        var x = ElapsedSince(_EpochTime);
-        Baseline = x;
-        Start = Time.FromDateTime(DateTime.Now) - _EpochTime;
+        Baseline = ElapsedSince(epochTime);
+        Start = Time.FromDateTime(DateTime.Now) - epochTime;
         Offset = Start.ToTimeSpan();
     }
 
-    public static void SetStartDateTime(DateTime _EpochDt)
+    public static void SetStartDateTime(DateTime epochDateTime)
     {
         var nowDt = DateTime.Now;
         // With an epoch of 10:00 set at 10:05, Offset is 5 minutes, so Now reads 10:00 at that
         // moment.
-        Offset = nowDt.Subtract(_EpochDt);
+        Offset = nowDt.Subtract(epochDateTime);
         Start = Time.FromTimeSpan(Offset);
     }
 

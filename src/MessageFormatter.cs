@@ -124,8 +124,7 @@ static class MessageFormatter
         string prefix = values.First();
         for(int i = 1; i < values.Count(); i++)
         {
-            string next = prefix.CommonPrefix(values[i]);
-            prefix = next;
+            prefix = prefix.CommonPrefix(values[i]);
             if (prefix == "") break;
         }
         return prefix;
