@@ -8,9 +8,9 @@ public class CompetitionDbContext : DbContext
 {
     private readonly string _filename;
 
-    public CompetitionDbContext(string connectionString)
+    public CompetitionDbContext(string filename)
     {
-        _filename = connectionString;
+        _filename = filename;
     }
 
     protected override void OnConfiguring(DbContextOptionsBuilder optionsBuilder)

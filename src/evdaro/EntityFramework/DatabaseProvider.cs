@@ -59,7 +59,7 @@ public class DatabaseProvider<T>
 
         // Value must be set before saving, because SaveChangesAsync saves nothing and returns 0
         // while Value is null; otherwise the changes made by Initialize would stay unsaved.
-        Value = databaseContext as T;
+        Value = databaseContext;
 
         await SaveChangesAsync();
 
@@ -98,13 +98,13 @@ public class DatabaseProvider<T>
         // This loads every context property whose type implements IQueryable<>, such as each
         // DbSet. IQueryable is covariant, so a set of a reference-type entity casts to
         // IQueryable<object>.
-        foreach (var iterator in databaseContext.GetType().GetProperties())
+        foreach (var property in databaseContext.GetType().GetProperties())
         {
-            foreach (var iface in iterator.PropertyType.GetInterfaces())
+            foreach (var iface in property.PropertyType.GetInterfaces())
             {
                 if (iface.IsGenericType && iface.GetGenericTypeDefinition() == typeof(IQueryable<>))
                 {
-                    EntityFrameworkQueryableExtensions.Load(iterator.GetValue(databaseContext) as IQueryable<object>);
+                    EntityFrameworkQueryableExtensions.Load(property.GetValue(databaseContext) as IQueryable<object>);
                 }
             }
         }

@@ -16,8 +16,8 @@ namespace evdaro.EntityFramework
         public string Filename { get => _Filename; set => _Filename = value; }
 
         // Notification / event handler in case a Database is loaded/created
-        private event EventHandler<ContextEventArgs> _DatabaseCreated;
-        public event EventHandler<ContextEventArgs> DatabaseLoaded { add => _DatabaseCreated += value; remove => _DatabaseCreated -= value; }
+        private event EventHandler<ContextEventArgs> _databaseLoaded;
+        public event EventHandler<ContextEventArgs> DatabaseLoaded { add => _databaseLoaded += value; remove => _databaseLoaded -= value; }
 
         /// <summary>
         /// An open context is saved and disposed before switching files, and the event fires even
@@ -30,7 +30,7 @@ namespace evdaro.EntityFramework
             Filename = filename;
             if (loadContext)
                 GetContext();
-            _DatabaseCreated?.Invoke(this, new ContextEventArgs { Context = Context, Text = filename });
+            _databaseLoaded?.Invoke(this, new ContextEventArgs { Context = Context, Text = filename });
         }
 
 
