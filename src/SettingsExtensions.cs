@@ -8,18 +8,18 @@ static class SettingsExtensions
 {
     public static Task<JsonSettingsProvider<T>> LoadSettingsAsync<T>(this JsonSettingsProvider<T> settingsProvider, SettingsOptions settingsOptions) where T : new()
     {
-        string SettingsFilePath = settingsOptions.SettingsFilePath;
+        string settingsFilePath = settingsOptions.SettingsFilePath;
         string[] args = Environment.GetCommandLineArgs();
         // The first command-line argument overrides the configured path only when it ends with the
         // settings file extension, compared case-insensitively under the current culture.
         if (args.Length >= 2)
         {
-            if (args[1].EndsWith(Constants.Settingsfile_Datatype, StringComparison.CurrentCultureIgnoreCase))
+            if (args[1].EndsWith(Constants.SettingsFileExtension, StringComparison.CurrentCultureIgnoreCase))
             {
-                SettingsFilePath = args[1];
+                settingsFilePath = args[1];
             }
         }
-        return settingsProvider.LoadAsync(SettingsFilePath);
+        return settingsProvider.LoadAsync(settingsFilePath);
     }
 
     /// <summary>

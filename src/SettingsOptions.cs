@@ -41,7 +41,7 @@ public class SettingsOptions
 
 internal static class Constants
 {
-    public const string Settingsfile_Datatype = ".json";
+    public const string SettingsFileExtension = ".json";
 }
 
 /// <summary>
