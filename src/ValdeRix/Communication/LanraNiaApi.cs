@@ -127,9 +127,9 @@ public class LanraNiaApi : NotifyPropertyChanged
         // on the UI thread.
         app.Dispatcher.Invoke(() =>
         {
-            LogEntry l = new LogEntry(message);
+            LogEntry entry = new LogEntry(message);
             // Newest entries go first.
-            this.Logs.Insert(0, l);
+            this.Logs.Insert(0, entry);
         });
     }
 
@@ -157,10 +157,10 @@ public class LanraNiaApi : NotifyPropertyChanged
     internal void UploadRuntime(RuntimeDto runtime)
     {
 
-        var ac = new RunsApiCall(this, runtime);
+        var apiCall = new RunsApiCall(this, runtime);
         // The call object itself is the log entry, so the list shows its status as it changes.
-        this.Logs.Insert(0, ac);
-        _ = ac.UploadAsync();
+        this.Logs.Insert(0, apiCall);
+        _ = apiCall.UploadAsync();
     }
 }
 
