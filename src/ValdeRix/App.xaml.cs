@@ -15,7 +15,7 @@ namespace ValdeRix
 	{
 		public evdaro.Settings.JsonSettingsProvider<Settings> Settings { get; set; }
 		public LogService Log { get; private set; }
-		public SettingsOptions Helper { get; private set; }
+		public SettingsOptions SettingsOptions { get; private set; }
 		internal LanraNiaApi LanraNiaClient { get; set; }
 		internal Timing TimingClient { get; set; }
 
@@ -24,10 +24,10 @@ namespace ValdeRix
 			if (WindowHelper.IsFirstInstance(this))
 			{
 				WindowHelper.StopRunning(this);
-				Helper = new SettingsOptions(@"Settings/settings.json");
-				Settings = await Helper.DeserializeFileAsync<Settings>(null, new List<System.Text.Json.Serialization.JsonConverter> { new CustomJsonConverter() }, null);
-				// Uses Helper's system information, so Helper must exist first.
-				Log = new LogService(@"Logs", Helper.SystemInformations);
+				SettingsOptions = new SettingsOptions(@"Settings/settings.json");
+				Settings = await SettingsOptions.DeserializeFileAsync<Settings>(null, new List<System.Text.Json.Serialization.JsonConverter> { new CustomJsonConverter() }, null);
+				// Uses the options' system information, so they must exist first.
+				Log = new LogService(@"Logs", SettingsOptions.SystemInformations);
 				// Locale and theme come from the loaded settings, so these calls must follow
 				// deserialization.
 				WindowHelper.ChangeLocale(this, Settings.Value.Locale);

@@ -35,7 +35,7 @@ namespace ValdeRix
 
         private async void Settings_Click(object sender, RoutedEventArgs e)
         {
-            await app.Settings.SaveSettingsAsync(app.Helper.SettingsFilePath, true);
+            await app.Settings.SaveSettingsAsync(app.SettingsOptions.SettingsFilePath, true);
         }
     }
 }
