@@ -198,7 +198,7 @@ internal abstract class FontIconBase : FrameworkElement
         get
         {
             this.EnsureBaseFrame();
-            return (UIElementCollection)baseFrame.Children;
+            return baseFrame.Children;
         }
     }    
     #endregion

@@ -38,7 +38,7 @@ public class LanraNiaApi : NotifyPropertyChanged
     {
         app = Application.Current as App;
 
-        settings = (Application.Current as App).Settings.Value.LanraNia;
+        settings = app.Settings.Value.LanraNia;
         // A missing UniqueId is filled with a fresh GUID here, so ConnectAsync's empty check only
         // fires if it is cleared later.
         if (Settings.UniqueId.IsNull())

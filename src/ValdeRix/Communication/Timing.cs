@@ -36,7 +36,7 @@ public class Timing
     {
         app = Application.Current as App;
 
-        this.Settings = (Application.Current as App).Settings.Value.Timing;
+        this.Settings = app.Settings.Value.Timing;
 
         Port = evdaro.Communication.Timing.Timing.Create(this.Settings.Timing, null);
         Port.RuntimeReceived += Port_RuntimeReceived;

@@ -151,6 +151,6 @@ internal class EditKeyboardBindingItem
     {
         // Compares by reference, so only this exact instance is removed. First throws if the
         // binding is not in this section.
-        Bindings.Remove(Bindings.First(k => (object)k == (object)binding));
+        Bindings.Remove(Bindings.First(k => k == binding));
     }
 }
