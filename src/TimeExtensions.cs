@@ -73,7 +73,7 @@ static class TimeExtensions
     public static bool IsWithinSpan(this evdaro.Competition.Time time, evdaro.Competition.Time other, System.TimeSpan tolerance)
     {
         if (time != null && other != null)
-            return System.Math.Abs(time.Value - other.Value) < tolerance.ToMilliseconds();
+            return System.Math.Abs(time.Value - other.Value) < tolerance.ToTimeValue();
         return false;
     }
 

@@ -30,7 +30,7 @@ internal static class TimeSpanExtensions
     /// Returns ticks / 1000, which is 0.1 ms units, truncated: 1.5 s (15,000,000 ticks) gives
     /// 15,000. Spans over about 59.6 hours exceed the int range.
     /// </summary>
-    public static int ToMilliseconds(this TimeSpan timeSpan)
+    public static int ToTimeValue(this TimeSpan timeSpan)
     {
         return (int)(timeSpan.Ticks / TicksDivisor);
     }
@@ -134,10 +134,10 @@ internal static class TimeSpanExtensions
         // spans. Precision keeps that many leading digits, truncated: 12,345,600 ticks at
         // precision 2 gives 2345 / 100 = 23, so "1,23". Precision must be 0–4, because above 4 the
         // divisor becomes 0.
-        var millisecond = Math.Abs((int)(timeSpan.Ticks / TicksDivisor % 10000));
+        var fraction = Math.Abs((int)(timeSpan.Ticks / TicksDivisor % 10000));
         // The decimal separator is always a comma, whatever the culture.
         retVal += ",";
-        retVal += (millisecond / (int)Math.Pow(10, 4 - (int)precision)).ToString("".PadRight((int)precision, '0'));
+        retVal += (fraction / (int)Math.Pow(10, 4 - (int)precision)).ToString("".PadRight((int)precision, '0'));
         return retVal;
     }
 

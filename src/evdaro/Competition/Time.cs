@@ -31,7 +31,7 @@ namespace evdaro.Competition
 
         public static Time FromSeconds(decimal seconds) => new Time((int)(seconds * 10000));
 
-        public static Time FromTimeSpan(TimeSpan timeSpan) => new Time(timeSpan.ToMilliseconds());
+        public static Time FromTimeSpan(TimeSpan timeSpan) => new Time(timeSpan.ToTimeValue());
 
         public TimeSpan ToTimeSpan() => TimeSpan.FromTicks(Value * TimeSpanExtensions.TicksDivisor);
 
@@ -46,7 +46,7 @@ namespace evdaro.Competition
 
         public static Time operator -(Time a, Time b) => new Time(a.Value - b.Value);
 
-        public static Time operator -(Time a, TimeSpan b) => new Time(a.Value - b.ToMilliseconds());
+        public static Time operator -(Time a, TimeSpan b) => new Time(a.Value - b.ToTimeValue());
 
         public static bool operator <(Time a, Time b) => a.Value < b.Value;
 
